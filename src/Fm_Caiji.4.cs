@@ -10,7 +10,6 @@ using System.Web;
 using System.Diagnostics;
 using LitJson;
 using PddCaiji.common;
-using PddCaiji.common.entity;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -31,6 +30,7 @@ namespace PddCaiji
             // The first page of tabControl1 is dropped at start, so every index used later for
             // tabControl1 counts from what was the second page.
             tabControl1.TabPages.RemoveAt(0);
+            tabControl1.SelectedTab.Show();
 
             lbl_keyCaijijindu.Text = "";
             
@@ -201,6 +201,8 @@ namespace PddCaiji
             tb_chengtuanjia2.Text = Helper.GetValue("tb_chengtuanjia2");
             tb_yongjin1.Text = Helper.GetValue("tb_yongjin1");
             tb_yongjin2.Text = Helper.GetValue("tb_yongjin2");
+            txt_jiage1.Text = Helper.GetValue("txt_jiage1");
+            txt_jiage2.Text = Helper.GetValue("txt_jiage2");
 
             // The ini stores "1" for on and an empty string for off. Anything other than "1"
             // counts as unchecked.

@@ -13,7 +13,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PddCaiji.common;
 using TianMaoTaoBao_WholePage;
-using TianMaoTaoBao_WholePage.common;
 
 namespace PddCaiji
 {
@@ -267,8 +266,9 @@ namespace PddCaiji
                     mall_id_list = txt_shopids.Text;
                 }
             }
-            // A range filter is set only when both of its boxes are filled. It is stored as
-            // "low-high" and split again per shop.
+            // The filters of the previous run are cleared first. A range filter is set only when
+            // both of its boxes are filled. It is stored as "low-high" and split again per shop.
+            TotalXl = TuiGuangyongjin = Wuliupingfen = Fuwupingfen = Miaoshupingfen = "";
             if (!string.IsNullOrWhiteSpace(textBox1.Text) && !string.IsNullOrWhiteSpace(textBox2.Text))
             {
                 TotalXl = textBox1.Text + "-" + textBox2.Text;
@@ -312,10 +312,10 @@ namespace PddCaiji
             {
                 int model = 0;
                 count_num = 0;
-                addLv4 ss = new addLv4(clerl);
+                addLv4 ss4 = new addLv4(clerl);
                 // GetData runs on a worker thread, so the clear step is marshalled to the UI
                 // thread.
-                this.Invoke(ss);
+                this.Invoke(ss4);
                 stop_state = "0";
                 String stop = "";
                 while (true)
@@ -356,7 +356,7 @@ namespace PddCaiji
                     }
                     dic.Add("page_number", model);
                     dic.Add("page_size", "20");
-                    string Res = PddHelper.common_api_pddByToken(dic, 2, "", GlobalParams.token);
+                    string Res = common_api_pddByToken(dic, 2, "", GlobalParams.token);
                     List<InfoModel> infomodel_listSample = new List<InfoModel>();
                     JsonData jd = JsonMapper.ToObject(Res);
                     JsonData JDData = jd["merchant_list_response"]["mall_search_info_vo_list"];

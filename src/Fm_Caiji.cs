@@ -5,7 +5,6 @@ namespace PddCaiji
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
     using PddCaiji.common;
-    using PddCaiji.model;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
@@ -340,6 +339,7 @@ namespace PddCaiji
                     if (Convert.ToInt32(str2) > Convert.ToInt32(str3))
                     {
                         MessageBox.Show("销量区间范围有误，请重新填写");
+                        return;
                     }
                 }
                 catch (Exception)
@@ -476,6 +476,8 @@ namespace PddCaiji
             setyema setyema1 = new setyema(this.SetYeMa);
             SetLbl_State nd = new SetLbl_State(this.SetLblState);
             Setbtn b = new Setbtn(this.btn_enable);
+            // Each keyword starts its own count for the per-keyword limit.
+            this.key_CaijiNum = 0;
 
             int i2;
             // All-pages mode starts at page 1 with no upper bound. It ends only when

@@ -21,6 +21,7 @@ namespace PddCaiji
         [STAThread]
         static void Main(string[] args)
         {
+            args_list.AddRange(args);
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 

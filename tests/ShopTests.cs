@@ -1,0 +1,184 @@
+using PddCaiji.common;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace PddCaiji.Tests
+{
+    /// <summary>Jobs 3 to 5: shop collection on 店铺采集, its stop button and its list menu.</summary>
+    public class ShopTests
+    {
+        static ListView Collect(Fm_Caiji fm)
+        {
+            Ui.Get<Button>(fm, "btn_kaishi").PerformClick();
+            Ui.WaitForWorker(fm);
+            return Ui.Get<ListView>(fm, "list_shopcaiji");
+        }
+
+        [Fact]
+        public void Collection_ListsEveryPageOfShops()
+        {
+            using (Fm_Caiji fm = Ui.Open())
+            {
+                ListView list = Collect(fm);
+                Assert.Equal(45, list.Items.Count);
+                Assert.Equal(Enumerable.Range(1, 45).Select(i => i.ToString()), Ui.Column(list, 0));
+                Assert.Equal(new[] { "2", "小时光专营店2", "100002", "94.1万", "76", "27%", "100", "55", "企业", "高", "高", "低" },
+                    list.Items[1].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text));
+                Assert.True(Ui.Get<Button>(fm, "btn_kaishi").Enabled);
+            }
+        }
+
+        [Fact]
+        public void Collection_SendsTypeAndCouponFiltersToTheGateway()
+        {
+            using (Fm_Caiji fm = Ui.Open())
+            {
+                Ui.Get<CheckBox>(fm, "cb_type3").Checked = true;
+                Ui.Get<CheckBox>(fm, "cb_type6").Checked = true;
+                Ui.Get<CheckBox>(fm, "cb_yhq").Checked = true;
+                Ui.Get<CheckBox>(fm, "cb_scq").Checked = true;
+                ListView list = Collect(fm);
+                Assert.Equal(new[] { "100009", "100021", "100033", "100045" }, Ui.Column(list, 2));
+            }
+        }
+
+        [Theory]
+        [InlineData("5", "50", "", "", "请选择", "请选择", "请选择", "", "100003,100012,100018,100032,100034,100035,100043")]
+        [InlineData("", "", "40", "45", "请选择", "请选择", "请选择", "", "100009,100010,100011,100014,100027,100038")]
+        [InlineData("", "", "", "", "高", "高", "高", "", "100005,100014,100018,100033")]
+        [InlineData("", "", "", "", "请选择", "请选择", "请选择", "旗舰店\r\n家居馆", "100001,100004,100006,100009,100011,100014,100016,100019,100021,100024,100026,100029,100031,100034,100036,100039,100041,100044")]
+        public void Collection_KeepsShopsInsideEachRangeRatingAndKeyword(string sales1, string sales2, string rate1, string rate2,
+            string lgst, string serv, string desc, string keywords, string ids)
+        {
+            using (Fm_Caiji fm = Ui.Open())
+            {
+                Ui.Get<TextBox>(fm, "textBox1").Text = sales1;
+                Ui.Get<TextBox>(fm, "textBox2").Text = sales2;
+                Ui.Get<TextBox>(fm, "textBox6").Text = rate1;
+                Ui.Get<TextBox>(fm, "textBox5").Text = rate2;
+                Ui.Get<ComboBox>(fm, "comboBox3").Text = lgst;
+                Ui.Get<ComboBox>(fm, "comboBox4").Text = serv;
+                Ui.Get<ComboBox>(fm, "comboBox5").Text = desc;
+                Ui.Get<TextBox>(fm, "txt_keywork").Text = keywords;
+                Assert.Equal(ids, string.Join(",", Ui.Column(Collect(fm), 2)));
+            }
+        }
+
+        [Fact]
+        public void Collection_ClearedFiltersNoLongerApplyOnTheNextStart()
+        {
+            using (Fm_Caiji fm = Ui.Open())
+            {
+                Ui.Get<TextBox>(fm, "textBox1").Text = "5";
+                Ui.Get<TextBox>(fm, "textBox2").Text = "50";
+                Ui.Get<TextBox>(fm, "textBox6").Text = "20";
+                Ui.Get<TextBox>(fm, "textBox5").Text = "40";
+                Ui.Get<ComboBox>(fm, "comboBox3").SelectedIndex = 1;
+                Ui.Get<ComboBox>(fm, "comboBox4").SelectedIndex = 1;
+                Ui.Get<ComboBox>(fm, "comboBox5").SelectedIndex = 1;
+                Assert.Equal(new[] { "100018" }, Ui.Column(Collect(fm), 2));
+                Ui.Get<TextBox>(fm, "textBox1").Text = "";
+                Ui.Get<TextBox>(fm, "textBox5").Text = "";
+                Ui.Get<ComboBox>(fm, "comboBox3").SelectedIndex = 0;
+                Ui.Get<ComboBox>(fm, "comboBox4").SelectedIndex = 0;
+                Ui.Get<ComboBox>(fm, "comboBox5").SelectedIndex = 0;
+                Ui.Set(fm, "th", null);
+                Assert.Equal(45, Collect(fm).Items.Count);
+            }
+        }
+
+        [Fact]
+        public void Collection_SaveToFile_WritesShopLinksToAnEmptiedFile()
+        {
+            using (Fm_Caiji fm = Ui.Open())
+            {
+                Ui.Get<CheckBox>(fm, "cb_SaveTxt").Checked = true;
+                Ui.Get<CheckBox>(fm, "cb_type1").Checked = true;
+                string file = Path.Combine(Application.StartupPath, "导出文件", "商品链接保存到本地.txt");
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                File.WriteAllText(file, "old run\r\n");
+                ListView list = Collect(fm);
+                Assert.Equal(0, list.Items.Count);
+                string[] expected = { "100001", "100007", "100013", "100019", "100025", "100031", "100037", "100043" };
+                Assert.Equal(string.Concat(expected.Select(id => "http://mobile.yangkeduo.com/mall_page.html?mall_id=" + id + "\r\n")), File.ReadAllText(file));
+            }
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Collection_TrialUserStopsAtThirtyThroughTheUsageMeter(bool saveToFile)
+        {
+            using (Fm_Caiji fm = Ui.Open(trial: "1"))
+            {
+                Ui.Get<CheckBox>(fm, "cb_SaveTxt").Checked = saveToFile;
+                string file = Path.Combine(Application.StartupPath, "导出文件", "商品链接保存到本地.txt");
+                ListView list = Collect(fm);
+                Assert.Equal(saveToFile ? 0 : 30, list.Items.Count);
+                if (saveToFile) Assert.Equal(30, File.ReadAllLines(file).Length);
+                Assert.Equal("试用版只能采集30个店铺，如需无限采集请升级为钻石版", Ui.LastMessage());
+                Assert.Equal(30, Ui.Meter());
+                Ui.Set(fm, "th", null);
+                Assert.Equal(0, Collect(fm).Items.Count);
+            }
+        }
+
+        [Fact]
+        public void Stop_EndsTheRunAfterTheCurrentShop()
+        {
+            using (Fm_Caiji fm = Ui.Open())
+            {
+                ListView list = Ui.Get<ListView>(fm, "list_shopcaiji");
+                Ui.Get<Button>(fm, "btn_kaishi").PerformClick();
+                Ui.StopAtFirstRow(fm, list, "btn_tingzhi_Click");
+                Assert.InRange(list.Items.Count, 1, 19);
+                Assert.True(Ui.Get<Button>(fm, "btn_kaishi").Enabled);
+            }
+        }
+
+        [Fact]
+        public void ListMenu_SelectsDeletesExportsCopiesAndClears()
+        {
+            using (Fm_Caiji fm = Ui.Open())
+            {
+                Ui.Get<TextBox>(fm, "txt_keywork").Text = "星河";
+                ListView list = Collect(fm);
+                Assert.Equal(new[] { "100006", "100018", "100030", "100042" }, Ui.Column(list, 2));
+                ToolStripMenuItem Item(string name) => Ui.Get<ToolStripMenuItem>(fm, "toolStripMenuItem27" + name);
+
+                Item("全选").PerformClick();
+                Assert.Equal(4, list.SelectedItems.Count);
+                list.Items[1].Selected = false;
+                Item("反选").PerformClick();
+                Assert.Equal(new[] { 1 }, list.SelectedIndices.Cast<int>());
+                list.Items[2].Selected = true;
+                Item("删除选中").PerformClick();
+                Assert.Equal(new[] { "100006", "100042" }, Ui.Column(list, 2));
+                Assert.Equal(new[] { "1", "2" }, Ui.Column(list, 0));
+
+                Ui.FileAnswer = Ui.TempFile("links.txt");
+                File.WriteAllText(Ui.FileAnswer, "kept\r\n");
+                Item("导出全部店铺链接").PerformClick();
+                Ui.WaitForMessage("导入文件成功");
+                Assert.Equal("kept\r\nhttp://mobile.yangkeduo.com/mall_page.html?mall_id=100006\r\nhttp://mobile.yangkeduo.com/mall_page.html?mall_id=100042\r\n", File.ReadAllText(Ui.FileAnswer));
+                Ui.FileAnswer = Ui.TempFile("ids.txt");
+                list.Items[1].Selected = true;
+                Item("导出选中店铺ID").PerformClick();
+                Ui.WaitFor(() => File.Exists(Ui.FileAnswer));
+                Assert.Equal("100042\r\n", File.ReadAllText(Ui.FileAnswer));
+                Item("复制全部店铺ID").PerformClick();
+                Assert.Equal("100006\r\n100042\r\n", Clipboard.GetText());
+                Item("复制选中店铺链接").PerformClick();
+                Assert.Equal("http://mobile.yangkeduo.com/mall_page.html?mall_id=100042\r\n", Clipboard.GetText());
+
+                Ui.Call(fm, "list_shopcaiji_MouseDoubleClick", list, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
+                Ui.WaitFor(() => Ui.HostLog().Contains("browser http://mobile.yangkeduo.com/mall_page.html?mall_id=100042"));
+
+                Item("清空所有").PerformClick();
+                Assert.Equal(0, list.Items.Count);
+            }
+        }
+    }
+}
