@@ -18,6 +18,6 @@ now=$(date +%s)
 # [5] expiry and [6] server time in epoch seconds, [7] "0"
 args=(launcher 27 1 1 "trial-$(hostname)" $((now + 30 * 86400)) "$now" 0)
 run=()
-[ -z "$DISPLAY" ] && run=(xvfb-run -a)
+[ -z "$DISPLAY" ] && run=(xvfb-run -a -s "-screen 0 1600x900x24")
 cd "$root/src/bin/Debug/net48"
 exec "${run[@]}" mono PddCaiji.exe "${args[@]}"

@@ -74,13 +74,7 @@ namespace PddCaiji.Tests
         {
             using (Fm_Caiji fm = Ui.Open(trial: "1"))
             {
-                foreach (string[] box in boxes.Split(';').Select(b => b.Split('=')))
-                {
-                    Control control = Ui.Get<Control>(fm, box[0]);
-                    if (control is CheckBox) ((CheckBox)control).Checked = box[1] == "1";
-                    else if (control is ComboBox) ((ComboBox)control).SelectedIndex = int.Parse(box[1]);
-                    else control.Text = box[1];
-                }
+                Ui.Fill(fm, boxes);
                 Assert.Equal(ids, Ids(Collect(fm, "手机壳")));
             }
         }
@@ -128,20 +122,15 @@ namespace PddCaiji.Tests
         }
 
         [Theory]
-        [InlineData("", "1", "1", "", "", "请填写关键词", false)]
-        [InlineData("手机壳", "", "3", "", "", "两个页数都不能为空", true)]
-        [InlineData("手机壳", "3", "2", "", "", "左侧页数不能大于右侧页数，请修改", true)]
-        [InlineData("手机壳", "1", "1", "50", "10", "销量区间范围有误，请重新填写", false)]
-        public void Start_WithAMistake_SaysSoAndCollectsNothing(string keywords, string page1, string page2, string sales1, string sales2, string message, bool checkedByWorker)
+        [InlineData("txt_keystr=", "请填写关键词", false)]
+        [InlineData("txt_keystr=手机壳;cb_jinCaiji=1;textBox3=;textBox4=3", "两个页数都不能为空", true)]
+        [InlineData("txt_keystr=手机壳;cb_jinCaiji=1;textBox3=3;textBox4=2", "左侧页数不能大于右侧页数，请修改", true)]
+        [InlineData("txt_keystr=手机壳;txt_xL1=50;txt_xL2=10", "销量区间范围有误，请重新填写", false)]
+        public void Start_WithAMistake_SaysSoAndCollectsNothing(string boxes, string message, bool checkedByWorker)
         {
             using (Fm_Caiji fm = Ui.Open(trial: "1"))
             {
-                Ui.Get<RadioButton>(fm, "cb_jinCaiji").Checked = true;
-                Ui.Get<TextBox>(fm, "textBox3").Text = page1;
-                Ui.Get<TextBox>(fm, "textBox4").Text = page2;
-                Ui.Get<TextBox>(fm, "txt_xL1").Text = sales1;
-                Ui.Get<TextBox>(fm, "txt_xL2").Text = sales2;
-                Ui.Get<TextBox>(fm, "txt_keystr").Text = keywords;
+                Ui.Fill(fm, boxes);
                 Ui.Click(fm, "btn_Start_Click");
                 Ui.WaitForMessage(message);
                 Assert.Equal(checkedByWorker, Ui.Get<System.Threading.Thread>(fm, "th") != null);

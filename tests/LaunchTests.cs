@@ -112,6 +112,20 @@ namespace PddCaiji.Tests
             Assert.Equal("升级完成", Ui.LastMessage());
         }
 
+        [Fact]
+        public void Update_FailedDownload_ShowsItsErrorAndCloses()
+        {
+            string file = Ui.TempFile("m_update27.zip");
+            Down_Fm w = new Down_Fm();
+            w.Url = "http://www.update-host.example/app/zujian/m_update99.zip";
+            w.SavePath = Path.GetDirectoryName(file);
+            w.FileName = "m_update27.zip";
+            w.Rj_id = "27";
+            Application.Run(w);
+            Assert.StartsWith("下载失败：", Ui.LastMessage());
+            Assert.True(w.IsDisposed);
+        }
+
         [Theory]
         [InlineData("1.0.3", "1.0.4", true)]
         [InlineData("1.0.9", "1.0.10", true)]

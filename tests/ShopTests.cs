@@ -45,23 +45,15 @@ namespace PddCaiji.Tests
         }
 
         [Theory]
-        [InlineData("5", "50", "", "", "请选择", "请选择", "请选择", "", "100003,100012,100018,100032,100034,100035,100043")]
-        [InlineData("", "", "40", "45", "请选择", "请选择", "请选择", "", "100009,100010,100011,100014,100027,100038")]
-        [InlineData("", "", "", "", "高", "高", "高", "", "100005,100014,100018,100033")]
-        [InlineData("", "", "", "", "请选择", "请选择", "请选择", "旗舰店\r\n家居馆", "100001,100004,100006,100009,100011,100014,100016,100019,100021,100024,100026,100029,100031,100034,100036,100039,100041,100044")]
-        public void Collection_KeepsShopsInsideEachRangeRatingAndKeyword(string sales1, string sales2, string rate1, string rate2,
-            string lgst, string serv, string desc, string keywords, string ids)
+        [InlineData("textBox1=5;textBox2=50", "100003,100012,100018,100032,100034,100035,100043")]
+        [InlineData("textBox6=40;textBox5=45", "100009,100010,100011,100014,100027,100038")]
+        [InlineData("comboBox3=1;comboBox4=1;comboBox5=1", "100005,100014,100018,100033")]
+        [InlineData("txt_keywork=旗舰店\r\n家居馆", "100001,100004,100006,100009,100011,100014,100016,100019,100021,100024,100026,100029,100031,100034,100036,100039,100041,100044")]
+        public void Collection_KeepsShopsInsideEachRangeRatingAndKeyword(string boxes, string ids)
         {
             using (Fm_Caiji fm = Ui.Open())
             {
-                Ui.Get<TextBox>(fm, "textBox1").Text = sales1;
-                Ui.Get<TextBox>(fm, "textBox2").Text = sales2;
-                Ui.Get<TextBox>(fm, "textBox6").Text = rate1;
-                Ui.Get<TextBox>(fm, "textBox5").Text = rate2;
-                Ui.Get<ComboBox>(fm, "comboBox3").Text = lgst;
-                Ui.Get<ComboBox>(fm, "comboBox4").Text = serv;
-                Ui.Get<ComboBox>(fm, "comboBox5").Text = desc;
-                Ui.Get<TextBox>(fm, "txt_keywork").Text = keywords;
+                Ui.Fill(fm, boxes);
                 Assert.Equal(ids, string.Join(",", Ui.Column(Collect(fm), 2)));
             }
         }
@@ -71,19 +63,9 @@ namespace PddCaiji.Tests
         {
             using (Fm_Caiji fm = Ui.Open())
             {
-                Ui.Get<TextBox>(fm, "textBox1").Text = "5";
-                Ui.Get<TextBox>(fm, "textBox2").Text = "50";
-                Ui.Get<TextBox>(fm, "textBox6").Text = "20";
-                Ui.Get<TextBox>(fm, "textBox5").Text = "40";
-                Ui.Get<ComboBox>(fm, "comboBox3").SelectedIndex = 1;
-                Ui.Get<ComboBox>(fm, "comboBox4").SelectedIndex = 1;
-                Ui.Get<ComboBox>(fm, "comboBox5").SelectedIndex = 1;
+                Ui.Fill(fm, "textBox1=5;textBox2=50;textBox6=20;textBox5=40;comboBox3=1;comboBox4=1;comboBox5=1");
                 Assert.Equal(new[] { "100018" }, Ui.Column(Collect(fm), 2));
-                Ui.Get<TextBox>(fm, "textBox1").Text = "";
-                Ui.Get<TextBox>(fm, "textBox5").Text = "";
-                Ui.Get<ComboBox>(fm, "comboBox3").SelectedIndex = 0;
-                Ui.Get<ComboBox>(fm, "comboBox4").SelectedIndex = 0;
-                Ui.Get<ComboBox>(fm, "comboBox5").SelectedIndex = 0;
+                Ui.Fill(fm, "textBox1=;textBox5=;comboBox3=0;comboBox4=0;comboBox5=0");
                 Ui.Set(fm, "th", null);
                 Assert.Equal(45, Collect(fm).Items.Count);
             }

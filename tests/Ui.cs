@@ -108,6 +108,22 @@ namespace PddCaiji.Tests
             fm.FormClosed -= (FormClosedEventHandler)Delegate.CreateDelegate(typeof(FormClosedEventHandler), fm, "Fm_Caiji_FormClosed");
         }
 
+        /// <summary>
+        /// Fills the form's boxes as a user would, from "name=value;name=value": "1" ticks a check
+        /// or radio box, a number picks a drop-down entry, anything else is typed.
+        /// </summary>
+        public static void Fill(Fm_Caiji fm, string boxes)
+        {
+            foreach (string[] box in boxes.Split(';').Select(b => b.Split('=')))
+            {
+                Control control = Get<Control>(fm, box[0]);
+                if (control is CheckBox) ((CheckBox)control).Checked = box[1] == "1";
+                else if (control is RadioButton) ((RadioButton)control).Checked = box[1] == "1";
+                else if (control is ComboBox) ((ComboBox)control).SelectedIndex = int.Parse(box[1]);
+                else control.Text = box[1];
+            }
+        }
+
         public static T Get<T>(object target, string name)
         {
             for (Type type = target.GetType(); type != null; type = type.BaseType)
