@@ -292,7 +292,7 @@ namespace PddCaiji
             }
             if (!string.IsNullOrWhiteSpace(txt_keywork.Text))
             {
-                GuanjianCi = txt_keywork.Text;
+                GuanjianCi = string.Join("\r\n", txt_keywork.Lines);
             }
             else
             {

@@ -54,8 +54,7 @@ namespace PddCaiji.Tests
                 Ui.Get<Button>(fm, "btn_dakaiWz").PerformClick();
             }
             Assert.True(Directory.Exists(folder));
-            // Mono's argument parsing drops the backslash the program joins the folder with.
-            Ui.WaitFor(() => Ui.HostLog().Split('\n').Any(line => line.StartsWith("explorer.exe " + Application.StartupPath) && line.EndsWith("导出文件")));
+            Ui.WaitFor(() => Ui.HostLog().Split('\n').Contains("explorer.exe " + folder));
         }
 
         [Fact]

@@ -48,7 +48,8 @@ namespace PddCaiji.Tests
         [InlineData("textBox1=5;textBox2=50", "100003,100012,100018,100032,100034,100035,100043")]
         [InlineData("textBox6=40;textBox5=45", "100009,100010,100011,100014,100027,100038")]
         [InlineData("comboBox3=1;comboBox4=1;comboBox5=1", "100005,100014,100018,100033")]
-        [InlineData("txt_keywork=旗舰店\r\n家居馆", "100001,100004,100006,100009,100011,100014,100016,100019,100021,100024,100026,100029,100031,100034,100036,100039,100041,100044")]
+        // Keywords on separate lines, as Mono gives typed line breaks ("\n").
+        [InlineData("txt_keywork=旗舰店\n家居馆", "100001,100004,100006,100009,100011,100014,100016,100019,100021,100024,100026,100029,100031,100034,100036,100039,100041,100044")]
         public void Collection_KeepsShopsInsideEachRangeRatingAndKeyword(string boxes, string ids)
         {
             using (Fm_Caiji fm = Ui.Open())
