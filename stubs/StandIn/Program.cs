@@ -161,9 +161,12 @@ namespace StandIn
             return p.ContainsKey(key) ? p[key] : "";
         }
 
-        static List<long> IdList(string text)
+        /// <summary>Keeps the items whose field is in the id list ("[1,2]") of parameter key, when one is sent.</summary>
+        static IEnumerable<JToken> WhereIdIn(IEnumerable<JToken> items, Dictionary<string, string> p, string key, string field)
         {
-            return text.Trim('[', ']').Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => long.Parse(x.Trim())).ToList();
+            if (Get(p, key) == "") return items;
+            List<long> ids = p[key].Trim('[', ']').Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => long.Parse(x.Trim())).ToList();
+            return items.Where(x => ids.Contains((long)x[field]));
         }
 
         static IEnumerable<JToken> Page(IEnumerable<JToken> items, string number, string size)
@@ -180,16 +183,8 @@ namespace StandIn
                 list = list.Where(m => m["mall_coupon_info_list"].Any());
             if (Get(p, "has_clt_cpn") == "True")
                 list = list.Where(m => (bool)m["has_clt_cpn"]);
-            if (Get(p, "merchant_type_list") != "")
-            {
-                List<long> types = IdList(p["merchant_type_list"]);
-                list = list.Where(m => types.Contains((long)m["merchant_type"]));
-            }
-            if (Get(p, "mall_id_list") != "")
-            {
-                List<long> ids = IdList(p["mall_id_list"]);
-                list = list.Where(m => ids.Contains((long)m["mall_id"]));
-            }
+            list = WhereIdIn(list, p, "merchant_type_list", "merchant_type");
+            list = WhereIdIn(list, p, "mall_id_list", "mall_id");
             JArray page = new JArray(Page(list, Get(p, "page_number"), Get(p, "page_size") == "" ? "20" : p["page_size"]));
             return new JObject { ["merchant_list_response"] = new JObject { ["mall_search_info_vo_list"] = page, ["total"] = list.Count() } }.ToString(Formatting.None);
         }
@@ -221,11 +216,7 @@ namespace StandIn
         static string GoodsSearch(Dictionary<string, string> p)
         {
             IEnumerable<JToken> list = goods.Where(g => ((string)g["goods_name"]).Contains(Get(p, "keyword")));
-            if (Get(p, "merchant_type_list") != "")
-            {
-                List<long> types = IdList(p["merchant_type_list"]);
-                list = list.Where(g => types.Contains((long)g["merchant_type"]));
-            }
+            list = WhereIdIn(list, p, "merchant_type_list", "merchant_type");
             if (Get(p, "with_coupon") == "True")
                 list = list.Where(g => (long)g["coupon_discount"] > 0);
             if (Get(p, "is_brand_goods") == "True")
