@@ -97,7 +97,7 @@ namespace PddCaiji.Tests
         [InlineData(true)]
         public void Collection_SaveToFile_WritesLinksToOneFileOrOneFilePerKeyword(bool perKeyword)
         {
-            string folder = Path.Combine(Application.StartupPath, "导出文件");
+            string folder = Ui.ExportFolder;
             Directory.CreateDirectory(folder);
             string shared = Path.Combine(folder, "商品链接保存到本地.txt");
             File.WriteAllText(shared, "old run\r\n");

@@ -12,10 +12,19 @@ namespace PddCaiji.Tests
     /// <summary>Jobs 1 and 2: the launch through Program.Main and the update it may lead to.</summary>
     public class LaunchTests
     {
-        static void Main(params string[] args)
+        /// <summary>Runs Program.Main with the arguments, calling idle whenever its message loop is idle.</summary>
+        static void Main(EventHandler idle, params string[] args)
         {
             Program.args_list.Clear();
-            typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { args });
+            Application.Idle += idle;
+            try
+            {
+                typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { args });
+            }
+            finally
+            {
+                Application.Idle -= idle;
+            }
         }
 
         [Fact]
@@ -36,15 +45,7 @@ namespace PddCaiji.Tests
                     fm.Close();
                 }
             };
-            Application.Idle += idle;
-            try
-            {
-                Main("launcher", "27", "1", "1", "token-launch", "1900000000", "1800000000", "0");
-            }
-            finally
-            {
-                Application.Idle -= idle;
-            }
+            Main(idle, "launcher", "27", "1", "1", "token-launch", "1900000000", "1800000000", "0");
             Assert.Equal("拼多多采集店铺链接 V1.0.3", title);
             Assert.Equal("7", restored);
             Assert.True(File.Exists(links));
@@ -60,16 +61,7 @@ namespace PddCaiji.Tests
         {
             int before = Ui.Messages.Count;
             bool opened = false;
-            EventHandler idle = (s, e) => opened |= Application.OpenForms.OfType<Fm_Caiji>().Any();
-            Application.Idle += idle;
-            try
-            {
-                Main("launcher", "27", "1", "1", "token");
-            }
-            finally
-            {
-                Application.Idle -= idle;
-            }
+            Main((s, e) => opened |= Application.OpenForms.OfType<Fm_Caiji>().Any(), "launcher", "27", "1", "1", "token");
             Assert.False(opened);
             Assert.Equal(before + 1, Ui.Messages.Count);
         }

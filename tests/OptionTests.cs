@@ -25,10 +25,8 @@ namespace PddCaiji.Tests
                 Ui.Get<TextBox>(fm, "txt_geshu").Text = "120";
             }
             Program.appInfo = AppInfo.Load();
-            using (Fm_Caiji fm = new Fm_Caiji())
+            using (Fm_Caiji fm = Ui.Show())
             {
-                Ui.Unhook(fm);
-                fm.Show();
                 Assert.Equal("10", Ui.Get<TextBox>(fm, "tb_chengtuanjia1").Text);
                 Assert.Equal("5", Ui.Get<TextBox>(fm, "txt_keyDaoNum").Text);
                 Assert.Equal("3", Ui.Get<TextBox>(fm, "txt_jiage1").Text);
@@ -47,7 +45,7 @@ namespace PddCaiji.Tests
         [Fact]
         public void OpenSaveFolder_CreatesTheExportFolderAndOpensIt()
         {
-            string folder = Path.Combine(Application.StartupPath, "导出文件");
+            string folder = Ui.ExportFolder;
             if (Directory.Exists(folder)) Directory.Delete(folder, true);
             using (Fm_Caiji fm = Ui.Open())
             {

@@ -79,7 +79,7 @@ namespace PddCaiji.Tests
             {
                 Ui.Get<CheckBox>(fm, "cb_SaveTxt").Checked = true;
                 Ui.Get<CheckBox>(fm, "cb_type1").Checked = true;
-                string file = Path.Combine(Application.StartupPath, "导出文件", "商品链接保存到本地.txt");
+                string file = Path.Combine(Ui.ExportFolder, "商品链接保存到本地.txt");
                 Directory.CreateDirectory(Path.GetDirectoryName(file));
                 File.WriteAllText(file, "old run\r\n");
                 ListView list = Collect(fm);
@@ -97,7 +97,7 @@ namespace PddCaiji.Tests
             using (Fm_Caiji fm = Ui.Open(trial: "1"))
             {
                 Ui.Get<CheckBox>(fm, "cb_SaveTxt").Checked = saveToFile;
-                string file = Path.Combine(Application.StartupPath, "导出文件", "商品链接保存到本地.txt");
+                string file = Path.Combine(Ui.ExportFolder, "商品链接保存到本地.txt");
                 ListView list = Collect(fm);
                 Assert.Equal(saveToFile ? 0 : 30, list.Items.Count);
                 if (saveToFile) Assert.Equal(30, File.ReadAllLines(file).Length);

@@ -96,6 +96,12 @@ namespace PddCaiji.Tests
             Program.UserToken = "test-" + Guid.NewGuid().ToString("N");
             GlobalParams.banben_Array = new[] { "1.0.3" };
             Program.appInfo.dic1.Clear();
+            return Show();
+        }
+
+        /// <summary>A new main window, shown with the settings as they stand, its FormClosed handler unhooked.</summary>
+        public static Fm_Caiji Show()
+        {
             Fm_Caiji fm = new Fm_Caiji();
             Unhook(fm);
             fm.Show();
@@ -192,6 +198,12 @@ namespace PddCaiji.Tests
         {
             string path = Environment.GetEnvironmentVariable("STUBS_LOG");
             return File.Exists(path) ? File.ReadAllText(path) : "";
+        }
+
+        /// <summary>The folder 打开保存位置 opens and save-to-file writes in.</summary>
+        public static string ExportFolder
+        {
+            get { return Path.Combine(Application.StartupPath, "导出文件"); }
         }
 
         public static string Www
