@@ -8,8 +8,6 @@ namespace PddCaiji.Tests
     /// <summary>Jobs 11 to 13: the goods list's tools and menu, and the shop-link list of the hidden page.</summary>
     public class GoodsListTests
     {
-        const string Link = "https://mobile.yangkeduo.com/goods.html?goods_id=";
-
         /// <summary>A paid user's window with the 14 goods of 手机壳 listed.</summary>
         static Fm_Caiji OpenWithGoods(out ListView list)
         {
@@ -17,6 +15,11 @@ namespace PddCaiji.Tests
             list = KeywordTests.Collect(fm, "手机壳");
             Assert.Equal(14, list.Items.Count);
             return fm;
+        }
+
+        static ToolStripMenuItem Item(Fm_Caiji fm, int number)
+        {
+            return Ui.Get<ToolStripMenuItem>(fm, "toolStripMenuItem" + number);
         }
 
         [Theory]
@@ -76,7 +79,7 @@ namespace PddCaiji.Tests
 
                 list.Items[0].Selected = true;
                 Ui.Click(fm, "lv_goodsinfo_DoubleClick");
-                Ui.WaitFor(() => Ui.HostLog().Contains("browser " + Link + "3000277165"));
+                Ui.WaitFor(() => Ui.HostLog().Contains("browser " + KeywordTests.Link + "3000277165"));
             }
         }
 
@@ -86,18 +89,17 @@ namespace PddCaiji.Tests
             ListView list;
             using (Fm_Caiji fm = OpenWithGoods(out list))
             {
-                ToolStripMenuItem Item(int number) => Ui.Get<ToolStripMenuItem>(fm, "toolStripMenuItem" + number);
-                Item(5).PerformClick();
+                Item(fm, 5).PerformClick();
                 Assert.Equal(14, list.SelectedItems.Count);
                 list.Items[0].Selected = false;
                 list.Items[1].Selected = false;
-                Item(6).PerformClick();
+                Item(fm, 6).PerformClick();
                 Assert.Equal(new[] { 0, 1 }, list.SelectedIndices.Cast<int>());
-                Item(7).PerformClick();
+                Item(fm, 7).PerformClick();
                 Assert.Equal(12, list.Items.Count);
                 Assert.Equal("19", list.Items[0].SubItems[2].Text);
                 Assert.Equal(Enumerable.Range(1, 12).Select(i => i.ToString()), Ui.Column(list, 0));
-                Item(8).PerformClick();
+                Item(fm, 8).PerformClick();
                 Assert.Equal(0, list.Items.Count);
                 Assert.Equal(0, Ui.Get<int>(fm, "count_num"));
             }
@@ -109,19 +111,18 @@ namespace PddCaiji.Tests
             ListView list;
             using (Fm_Caiji fm = OpenWithGoods(out list))
             {
-                ToolStripMenuItem Item(int number) => Ui.Get<ToolStripMenuItem>(fm, "toolStripMenuItem" + number);
                 string Export(int number)
                 {
                     Ui.FileAnswer = Ui.TempFile(number + ".txt");
                     File.WriteAllText(Ui.FileAnswer, "kept\r\n");
-                    Item(number).PerformClick();
+                    Item(fm, number).PerformClick();
                     Ui.WaitForMessage("导入文件成功");
                     Ui.Messages.Clear();
                     return File.ReadAllText(Ui.FileAnswer);
                 }
                 string Copy(int number)
                 {
-                    Item(number).PerformClick();
+                    Item(fm, number).PerformClick();
                     return Clipboard.GetText();
                 }
                 string[] links = Ui.Column(list, 4);
@@ -151,7 +152,7 @@ namespace PddCaiji.Tests
             using (Fm_Caiji fm = Ui.Open(trial: "1"))
             {
                 ListView list = KeywordTests.Collect(fm, "数据线");
-                Ui.Get<ToolStripMenuItem>(fm, "toolStripMenuItem8").PerformClick();
+                Item(fm, 8).PerformClick();
                 Assert.Equal("此为至尊版用户专享功能，如需使用请升级为至尊版。", Ui.LastMessage());
                 Assert.Equal(3, list.Items.Count);
             }
@@ -163,17 +164,16 @@ namespace PddCaiji.Tests
             using (Fm_Caiji fm = Ui.Open(tier: "0"))
             {
                 ListView list = Ui.Get<ListView>(fm, "lv_wangwanghao");
-                ToolStripMenuItem Item(int number) => Ui.Get<ToolStripMenuItem>(fm, "toolStripMenuItem" + number);
                 Ui.FileAnswer = Ui.TempFile("shops.txt");
                 File.WriteAllText(Ui.FileAnswer, "https://shop.example/a\r\nhttps://shop.example/b\r\n");
-                Item(1).PerformClick();
+                Item(fm, 1).PerformClick();
                 Ui.FileAnswer = Ui.TempFile("one.txt");
                 File.WriteAllText(Ui.FileAnswer, "https://shop.example/c");
-                Item(1).PerformClick();
+                Item(fm, 1).PerformClick();
                 Assert.Equal(new[] { "https://shop.example/a", "https://shop.example/b", "https://shop.example/c" }, Ui.Column(list, 1));
                 Assert.All(Ui.Column(list, 2), state => Assert.Equal("未执行", state));
 
-                Item(2).PerformClick();
+                Item(fm, 2).PerformClick();
                 Fm_Addww add = Application.OpenForms.OfType<Fm_Addww>().Last();
                 Ui.Get<TextBox>(add, "txt_ww").Text = "https://shop.example/d";
                 Ui.Get<Button>(add, "btn_ok").PerformClick();
@@ -182,10 +182,10 @@ namespace PddCaiji.Tests
 
                 list.Items[0].Selected = true;
                 list.Items[2].Selected = true;
-                Item(3).PerformClick();
+                Item(fm, 3).PerformClick();
                 Assert.Equal(new[] { "https://shop.example/b", "https://shop.example/d" }, Ui.Column(list, 1));
                 Assert.Equal(new[] { "1", "2" }, Ui.Column(list, 0));
-                Item(4).PerformClick();
+                Item(fm, 4).PerformClick();
                 Assert.Equal(0, list.Items.Count);
             }
         }

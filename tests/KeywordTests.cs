@@ -14,7 +14,7 @@ namespace PddCaiji.Tests
     /// <summary>Jobs 9 and 10: keyword goods collection on the hidden tab, run through its wired handlers.</summary>
     public class KeywordTests
     {
-        const string Link = "https://mobile.yangkeduo.com/goods.html?goods_id=";
+        internal const string Link = "https://mobile.yangkeduo.com/goods.html?goods_id=";
 
         /// <summary>Types the keywords, presses 开始 and waits for the worker.</summary>
         internal static ListView Collect(Fm_Caiji fm, string keywords)
