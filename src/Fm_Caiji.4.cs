@@ -1059,7 +1059,7 @@ namespace PddCaiji
 
         /// <summary>
         /// Exports the titles of all rows, not just the selected ones, appending to the chosen
-        /// file. Any exception is dropped without a message.
+        /// file. Any exception is shown in a message.
         /// </summary>
         private void toolStripMenuItem26_Click(object sender, EventArgs e)
         {
@@ -1097,6 +1097,7 @@ namespace PddCaiji
             }
             catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
         }
 

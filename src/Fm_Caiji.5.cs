@@ -320,7 +320,9 @@ namespace PddCaiji
                 String stop = "";
                 while (true)
                 {
-                    if (stop == "停止")
+                    // A stop request is seen here too, so it ends a run whose pages the filters
+                    // reject in full.
+                    if (stop == "停止" || stop_state == "1")
                     {
                         break;
                     }
@@ -665,15 +667,15 @@ namespace PddCaiji
             }
             catch (Exception ex)
             {
-                // Any parse or network failure ends the run here. The buttons are not restored on
-                // this path.
+                // Any parse or network failure ends the run here, and 开始 is usable again.
                 MessageBox.Show(ex.Message);
+                if (this.IsHandleCreated) this.Invoke(new addLv3(btnstate));
             }
         }
 
         /// <summary>
-        /// This only sets a flag. The worker sees it after its current shop, or not at all while it
-        /// is waiting on a request.
+        /// This only sets a flag. The worker sees it after its current shop, or before it asks for
+        /// the next page.
         /// </summary>
         private void btn_tingzhi_Click(object sender, EventArgs e)
         {
@@ -825,8 +827,9 @@ namespace PddCaiji
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
 
         }
@@ -878,8 +881,9 @@ namespace PddCaiji
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
 
         }
@@ -932,8 +936,9 @@ namespace PddCaiji
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
 
         }
@@ -983,8 +988,9 @@ namespace PddCaiji
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
 
         }

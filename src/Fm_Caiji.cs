@@ -383,7 +383,7 @@ namespace PddCaiji
         /// <summary>
         /// Runs on the worker thread, so UI changes go through Invoke. Input containing CRLF is
         /// treated as one keyword per line. Otherwise the whole trimmed text is a single keyword.
-        /// Any exception ends the worker without a message.
+        /// Any exception ends the worker without a message, and Start is re-enabled.
         /// </summary>
         private void Th_KeyCaiji()
         {
@@ -444,7 +444,7 @@ namespace PddCaiji
                         }
                         if (this.stop_state == "1")
                         {
-                            this.btn_Start.Enabled = true;
+                            if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
                         }
                         else
                         {
@@ -458,6 +458,7 @@ namespace PddCaiji
             }
             catch (Exception)
             {
+                if (this.IsHandleCreated) this.Invoke(new Setbtn(this.btn_enable), new object[] { true });
             }
         }
 
@@ -505,9 +506,9 @@ namespace PddCaiji
                 }
                 if (this.IsHandleCreated) this.Invoke(nd, new object[] { i, 1, suoyin });
                 // Start is re-enabled only after the last keyword. With no CRLF the box holds one
-                // keyword. Otherwise n CRLFs give n+1 keywords, so suoyin + 1 == n + 1 marks the
-                // last one. For example, "a\r\nb\r\nc" has 2 matches and its last keyword has
-                // suoyin 2.
+                // keyword. Otherwise its non-empty lines are the keywords, as Th_KeyCaiji splits
+                // them, so suoyin + 1 == their count marks the last one. For example,
+                // "a\r\nb\r\nc\r\n" holds 3 keywords and its last keyword has suoyin 2.
                 if (Regex.Matches(this.txt_keystr.Text, @"\r\n").Count == 0)
                 {
                     if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
@@ -515,7 +516,7 @@ namespace PddCaiji
                 }
                 // An earlier keyword returns without re-enabling Start, because the caller goes on
                 // to the next keyword.
-                if ((suoyin + 1) != (Regex.Matches(this.txt_keystr.Text, @"\r\n").Count + 1))
+                if ((suoyin + 1) != (Helper.splitSpecial(this.txt_keystr.Text.Trim(' '), "\r\n", true).Length))
                     return "完成";
                 if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
                 return "完成";
@@ -563,14 +564,15 @@ namespace PddCaiji
                         {
                             this.Invoke(b, new object[] { true });
                         }
-                        else if ((suoyin + 1) == (Regex.Matches(this.txt_keystr.Text, @"\r\n").Count + 1))
+                        else if ((suoyin + 1) == (Helper.splitSpecial(this.txt_keystr.Text.Trim(' '), "\r\n", true).Length))
                         {
                             if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
                         }
                         return "完成";
                     }
                     if (this.IsHandleCreated) this.Invoke(nd, new object[] { int.Parse(txt), 1, suoyin });
-                    if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
+                    if (this.IsHandleCreated && (suoyin + 1) == (Helper.splitSpecial(this.txt_keystr.Text.Trim(' '), "\r\n", true).Length))
+                        this.Invoke(b, new object[] { true });
                     return str;
                 }
                 // Pages run from the start page to the end page inclusive. For 3 and 5 that is
@@ -598,7 +600,7 @@ namespace PddCaiji
                         {
                             if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
                         }
-                        else if ((suoyin + 1) == (Regex.Matches(this.txt_keystr.Text, @"\r\n").Count + 1))
+                        else if ((suoyin + 1) == (Helper.splitSpecial(this.txt_keystr.Text.Trim(' '), "\r\n", true).Length))
                         {
                             if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
                         }

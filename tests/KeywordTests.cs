@@ -30,12 +30,14 @@ namespace PddCaiji.Tests
             return string.Join(",", Ui.Column(list, 4).Select(link => link.Replace(Link, "")));
         }
 
-        [Fact]
-        public void Collection_ListsTheGoodsOfEveryKeyword()
+        [Theory]
+        [InlineData("手机壳\r\n数据线")]
+        [InlineData("手机壳\r\n数据线\r\n")]
+        public void Collection_ListsTheGoodsOfEveryKeyword(string keywords)
         {
             using (Fm_Caiji fm = Ui.Open(trial: "1"))
             {
-                ListView list = Collect(fm, "手机壳\r\n数据线");
+                ListView list = Collect(fm, keywords);
                 Assert.Equal(17, list.Items.Count);
                 Assert.Equal(new[] { "2", "简约手机壳款2", "81", "8371", Link + "3000205894", "78", "41.1%", "专卖店", "905/1000", "3", "手机配件", "2002", "https://img.example/27.jpg", "好物小店" },
                     list.Items[1].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text));
@@ -46,17 +48,38 @@ namespace PddCaiji.Tests
             }
         }
 
-        [Fact]
-        public void Collection_OfAPageRange_FetchesOnlyThosePages()
+        [Theory]
+        [InlineData("2", "3", "连衣裙", 15, "3000079190")]
+        [InlineData("1", "1", "手机壳\r\n数据线", 13, "3000197975")]
+        public void Collection_OfAPageRange_FetchesOnlyThosePages(string from, string to, string keywords, int rows, string first)
         {
             using (Fm_Caiji fm = Ui.Open(trial: "1"))
             {
-                Ui.Get<RadioButton>(fm, "cb_jinCaiji").Checked = true;
-                Ui.Get<TextBox>(fm, "textBox3").Text = "2";
-                Ui.Get<TextBox>(fm, "textBox4").Text = "3";
-                ListView list = Collect(fm, "连衣裙");
-                Assert.Equal(15, list.Items.Count);
-                Assert.Equal(Link + "3000079190", list.Items[0].SubItems[4].Text);
+                Ui.Fill(fm, "cb_jinCaiji=1;textBox3=" + from + ";textBox4=" + to);
+                Button start = Ui.Get<Button>(fm, "btn_Start");
+                ListView list = Ui.Get<ListView>(fm, "lv_goodsinfo");
+                List<int> enabledAt = new List<int>();
+                start.EnabledChanged += (sender, e) => { if (start.Enabled) enabledAt.Add(list.Items.Count); };
+                Collect(fm, keywords);
+                Assert.Equal(rows, list.Items.Count);
+                Assert.Equal(Link + first, list.Items[0].SubItems[4].Text);
+                // 开始 comes back once, after the last keyword.
+                Assert.Equal(new[] { rows }, enabledAt);
+            }
+        }
+
+        [Theory]
+        // Auto redial every 0 items never redials.
+        [InlineData("cb_zdBh=1;txt_geshu=0", 14)]
+        // A start page that is no number ends the run.
+        [InlineData("textBox3=abc", 0)]
+        public void Collection_WithAnUnusableCountOrPage_EndsWithStartUsable(string boxes, int rows)
+        {
+            using (Fm_Caiji fm = Ui.Open(trial: "1"))
+            {
+                Ui.Fill(fm, boxes);
+                Assert.Equal(rows, Collect(fm, "手机壳").Items.Count);
+                Assert.True(Ui.Get<Button>(fm, "btn_Start").Enabled);
             }
         }
 

@@ -1,6 +1,10 @@
 using PddCaiji.common;
+using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -117,6 +121,57 @@ namespace PddCaiji.Tests
                 Ui.Get<Button>(fm, "btn_kaishi").PerformClick();
                 Ui.StopAtFirstRow(fm, list, "btn_tingzhi_Click");
                 Assert.InRange(list.Items.Count, 1, 19);
+                Assert.True(Ui.Get<Button>(fm, "btn_kaishi").Enabled);
+            }
+        }
+
+        [Fact]
+        public void Stop_EndsARunWhosePagesTheKeywordRejects()
+        {
+            using (Fm_Caiji fm = Ui.Open())
+            using (HttpListener gateway = new HttpListener())
+            {
+                // A gateway of the test's own, reached as the stand-in is, through the proxy: four
+                // pages, each with one shop that the keyword rejects, then an empty one. 停止 is
+                // pressed while the first is on its way.
+                gateway.Prefixes.Add("http://*:18095/");
+                gateway.Start();
+                int pages = 0;
+                new Thread(() =>
+                {
+                    try
+                    {
+                        for (; pages < 5; pages++)
+                        {
+                            HttpListenerResponse answer = gateway.GetContext().Response;
+                            if (pages == 0)
+                            {
+                                fm.BeginInvoke(new Action(() => Ui.Click(fm, "btn_tingzhi_Click")));
+                                while (Ui.Get<string>(fm, "stop_state") != "1") Thread.Sleep(1);
+                            }
+                            string shop = pages < 4 ? "{\"mall_name\":\"别家店\"}" : "";
+                            byte[] page = Encoding.UTF8.GetBytes("{\"merchant_list_response\":{\"mall_search_info_vo_list\":[" + shop + "]}}");
+                            answer.OutputStream.Write(page, 0, page.Length);
+                            answer.Close();
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        // The listener closed at the test's end while waiting for a page.
+                    }
+                }) { IsBackground = true }.Start();
+                IWebProxy proxy = WebRequest.DefaultWebProxy;
+                WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:18095");
+                try
+                {
+                    Ui.Get<TextBox>(fm, "txt_keywork").Text = "星河";
+                    Collect(fm);
+                }
+                finally
+                {
+                    WebRequest.DefaultWebProxy = proxy;
+                }
+                Assert.Equal(1, pages);
                 Assert.True(Ui.Get<Button>(fm, "btn_kaishi").Enabled);
             }
         }

@@ -96,6 +96,7 @@ namespace PddCaiji.Tests
             Program.UserToken = "test-" + Guid.NewGuid().ToString("N");
             GlobalParams.banben_Array = new[] { "1.0.3" };
             Program.appInfo.dic1.Clear();
+            File.Delete(Path.Combine(Application.StartupPath, "config.ini"));
             return Show();
         }
 

@@ -388,7 +388,7 @@ namespace PddCaiji.common
             if (useSpe == true) { str += "!\"#$%&'()*+,-./:;<=>?@[\\]^_`{|}~"; }
             for (int i = 0; i < length; i++)
             {
-                s += str.Substring(r.Next(0, str.Length - 1), 1);
+                s += str.Substring(r.Next(0, str.Length), 1);
             }
             return s;
         }
@@ -530,7 +530,7 @@ namespace PddCaiji.common
 
                 if (lastLeft >= 0)
                 {
-                    int lastRight = str_totalTxt.LastIndexOf(str_rightTxt, lastLeft + str_leftTxt.Length);//最后出现左边文本之后的右边文本位置
+                    int lastRight = str_totalTxt.IndexOf(str_rightTxt, lastLeft + str_leftTxt.Length);//最后出现左边文本之后的右边文本位置
                     str = str_totalTxt.Substring(lastLeft + str_leftTxt.Length, lastRight - lastLeft - str_leftTxt.Length);
                     str = str_frontTxt + str + str_afterTxt;
                 }
