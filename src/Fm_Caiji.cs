@@ -479,6 +479,8 @@ namespace PddCaiji
             Setbtn b = new Setbtn(this.btn_enable);
             // Each keyword starts its own count for the per-keyword limit.
             this.key_CaijiNum = 0;
+            // The keywords are the box's non-empty lines, as Th_KeyCaiji splits them.
+            int keyCount = Helper.splitSpecial(this.txt_keystr.Text.Trim(' '), "\r\n", true).Length;
 
             int i2;
             // All-pages mode starts at page 1 with no upper bound. It ends only when
@@ -506,8 +508,7 @@ namespace PddCaiji
                 }
                 if (this.IsHandleCreated) this.Invoke(nd, new object[] { i, 1, suoyin });
                 // Start is re-enabled only after the last keyword. With no CRLF the box holds one
-                // keyword. Otherwise its non-empty lines are the keywords, as Th_KeyCaiji splits
-                // them, so suoyin + 1 == their count marks the last one. For example,
+                // keyword. Otherwise suoyin + 1 == keyCount marks the last one. For example,
                 // "a\r\nb\r\nc\r\n" holds 3 keywords and its last keyword has suoyin 2.
                 if (Regex.Matches(this.txt_keystr.Text, @"\r\n").Count == 0)
                 {
@@ -516,7 +517,7 @@ namespace PddCaiji
                 }
                 // An earlier keyword returns without re-enabling Start, because the caller goes on
                 // to the next keyword.
-                if ((suoyin + 1) != (Helper.splitSpecial(this.txt_keystr.Text.Trim(' '), "\r\n", true).Length))
+                if ((suoyin + 1) != keyCount)
                     return "完成";
                 if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
                 return "完成";
@@ -564,14 +565,14 @@ namespace PddCaiji
                         {
                             this.Invoke(b, new object[] { true });
                         }
-                        else if ((suoyin + 1) == (Helper.splitSpecial(this.txt_keystr.Text.Trim(' '), "\r\n", true).Length))
+                        else if ((suoyin + 1) == keyCount)
                         {
                             if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
                         }
                         return "完成";
                     }
                     if (this.IsHandleCreated) this.Invoke(nd, new object[] { int.Parse(txt), 1, suoyin });
-                    if (this.IsHandleCreated && (suoyin + 1) == (Helper.splitSpecial(this.txt_keystr.Text.Trim(' '), "\r\n", true).Length))
+                    if (this.IsHandleCreated && (suoyin + 1) == keyCount)
                         this.Invoke(b, new object[] { true });
                     return str;
                 }
@@ -600,7 +601,7 @@ namespace PddCaiji
                         {
                             if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
                         }
-                        else if ((suoyin + 1) == (Helper.splitSpecial(this.txt_keystr.Text.Trim(' '), "\r\n", true).Length))
+                        else if ((suoyin + 1) == keyCount)
                         {
                             if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
                         }
