@@ -12,7 +12,7 @@ standin=stubs/StandIn/bin/Debug/net48/StandIn.exe
 tmp=$(mktemp -d)
 cp -r stubs/www "$tmp/www"
 port=${STANDIN_PORT:-18090}
-secret=$(sed -n 's/.*client_secret = "\(.*\)";/\1/p' src/Fm_Caiji.7.cs)
+secret=$(sed -n 's/.*client_secret = "\(.*\)";/\1/p' src/Fm_Caiji.Types.cs)
 mono "$standin" "$port" "$secret" "$tmp/www" > "$tmp/standin.log" 2>&1 &
 pid=$!
 trap 'kill $pid; rm -rf "$tmp"' EXIT

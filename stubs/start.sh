@@ -6,7 +6,7 @@ set -e
 root=$(cd "$(dirname "$0")/.." && pwd)
 port=${STANDIN_PORT:-18080}
 standin=$root/stubs/StandIn/bin/Debug/net48/StandIn.exe
-secret=$(sed -n 's/.*client_secret = "\(.*\)";/\1/p' "$root/src/Fm_Caiji.7.cs")
+secret=$(sed -n 's/.*client_secret = "\(.*\)";/\1/p' "$root/src/Fm_Caiji.Types.cs")
 if ! (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null; then
     mono "$standin" "$port" "$secret" >> "$root/stubs/standin.log" 2>&1 &
     sleep 2
