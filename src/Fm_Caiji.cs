@@ -307,10 +307,10 @@ namespace PddCaiji
                 IniHelper.SetValue("ye_ma2", this.ye_ma2);
                 // The saved-links file is emptied at the start of a run only when it already
                 // exists and the cb_SaveTxt setting is "1".
-                string str = Application.StartupPath + @"\导出文件\商品链接保存到本地.txt";
-                if (File.Exists(str) && (Helper.GetValue("cb_SaveTxt") == "1"))
+                string savePath = Application.StartupPath + @"\导出文件\商品链接保存到本地.txt";
+                if (File.Exists(savePath) && (Helper.GetValue("cb_SaveTxt") == "1"))
                 {
-                    Helper.Write_txt(str, "", 0);
+                    Helper.Write_txt(savePath, "", 0);
                 }
                 this.lv_goodsinfo.Items.Clear();
                 this.count_num = 0;
@@ -322,21 +322,21 @@ namespace PddCaiji
                 this.zd_YunXuChongFuCiShu = 0;
                 // An empty sales bound falls back to 0 or 9990000, so a missing setting leaves
                 // that side open.
-                string str2 = Helper.GetValue("txt_xL1");
-                string str3 = Helper.GetValue("txt_xL2");
-                if (string.IsNullOrEmpty(str2))
+                string salesFrom = Helper.GetValue("txt_xL1");
+                string salesTo = Helper.GetValue("txt_xL2");
+                if (string.IsNullOrEmpty(salesFrom))
                 {
-                    str2 = "0";
+                    salesFrom = "0";
                 }
-                if (string.IsNullOrEmpty(str3))
+                if (string.IsNullOrEmpty(salesTo))
                 {
-                    str3 = "9990000";
+                    salesTo = "9990000";
                 }
                 // Non-numeric bounds make Convert throw. That exception is swallowed, so the range
                 // check is skipped instead of blocking the start.
                 try
                 {
-                    if (Convert.ToInt32(str2) > Convert.ToInt32(str3))
+                    if (Convert.ToInt32(salesFrom) > Convert.ToInt32(salesTo))
                     {
                         MessageBox.Show("销量区间范围有误，请重新填写");
                         return;
@@ -389,15 +389,15 @@ namespace PddCaiji
         {
             try
             {
-                Setbtn b = new Setbtn(this.btn_enable);
-                string txt = this.txt_keystr.Text.Trim(new char[] { ' ' });
-                if (!string.IsNullOrEmpty(txt))
+                Setbtn enableStart = new Setbtn(this.btn_enable);
+                string keywords = this.txt_keystr.Text.Trim(new char[] { ' ' });
+                if (!string.IsNullOrEmpty(keywords))
                 {
-                    if (txt.Contains("\r\n"))
+                    if (keywords.Contains("\r\n"))
                     {
-                        List<string> list = Helper.splitSpecial(txt, "\r\n", true).ToList<string>();
-                        setyema c = new setyema(this.SetYeMa);
-                        for (int i = 0; i < list.Count; i++)
+                        List<string> keywordList = Helper.splitSpecial(keywords, "\r\n", true).ToList<string>();
+                        setyema setPage = new setyema(this.SetYeMa);
+                        for (int i = 0; i < keywordList.Count; i++)
                         {
                             // The page boxes are restored from the ini before every keyword. Range
                             // mode rewrites textBox3 with the current page as it goes, so without
@@ -406,26 +406,26 @@ namespace PddCaiji
                             // ends the worker.
                             if (!string.IsNullOrEmpty(IniHelper.GetValue("ye_ma1")))
                             {
-                                if (this.IsHandleCreated) this.Invoke(c, new object[] { int.Parse(IniHelper.GetValue("ye_ma1")), this.textBox3 });
+                                if (this.IsHandleCreated) this.Invoke(setPage, new object[] { int.Parse(IniHelper.GetValue("ye_ma1")), this.textBox3 });
                             }
                             if (!string.IsNullOrEmpty(IniHelper.GetValue("ye_ma2")))
                             {
-                                if (this.IsHandleCreated) this.Invoke(c, new object[] { int.Parse(IniHelper.GetValue("ye_ma2")), this.textBox4 });
+                                if (this.IsHandleCreated) this.Invoke(setPage, new object[] { int.Parse(IniHelper.GetValue("ye_ma2")), this.textBox4 });
                             }
                             // Stop is checked between keywords, and Start is re-enabled on the way
                             // out.
                             if (this.stop_state == "1")
                             {
-                                if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
+                                if (this.IsHandleCreated) this.Invoke(enableStart, new object[] { true });
                                 return;
                             }
                             lock (this)
                             {
                                 // A "停止" from any keyword ends the whole list, not only that
                                 // keyword.
-                                if (this.Th_KeyCaijiUrl(list[i], i) == "停止")
+                                if (this.Th_KeyCaijiUrl(keywordList[i], i) == "停止")
                                 {
-                                    if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
+                                    if (this.IsHandleCreated) this.Invoke(enableStart, new object[] { true });
                                     return;
                                 }
                             }
@@ -433,24 +433,24 @@ namespace PddCaiji
                     }
                     else
                     {
-                        setyema a = new setyema(this.SetYeMa);
+                        setyema setPage = new setyema(this.SetYeMa);
                         if (!string.IsNullOrEmpty(IniHelper.GetValue("ye_ma1")))
                         {
-                            if (this.IsHandleCreated) this.Invoke(a, new object[] { int.Parse(IniHelper.GetValue("ye_ma1")), this.textBox3 });
+                            if (this.IsHandleCreated) this.Invoke(setPage, new object[] { int.Parse(IniHelper.GetValue("ye_ma1")), this.textBox3 });
                         }
                         if (!string.IsNullOrEmpty(IniHelper.GetValue("ye_ma2")))
                         {
-                            if (this.IsHandleCreated) this.Invoke(a, new object[] { int.Parse(IniHelper.GetValue("ye_ma2")), this.textBox4 });
+                            if (this.IsHandleCreated) this.Invoke(setPage, new object[] { int.Parse(IniHelper.GetValue("ye_ma2")), this.textBox4 });
                         }
                         if (this.stop_state == "1")
                         {
-                            if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
+                            if (this.IsHandleCreated) this.Invoke(enableStart, new object[] { true });
                         }
                         else
                         {
                             lock (this)
                             {
-                                this.Th_KeyCaijiUrl(txt, 0);
+                                this.Th_KeyCaijiUrl(keywords, 0);
                             }
                         }
                     }
@@ -471,55 +471,54 @@ namespace PddCaiji
         /// </summary>
         private string Th_KeyCaijiUrl(string keystr, int suoyin)
         {
-            string str = "";
-            string str2 = "";
-            string ss = "";
-            setyema setyema1 = new setyema(this.SetYeMa);
-            SetLbl_State nd = new SetLbl_State(this.SetLblState);
-            Setbtn b = new Setbtn(this.btn_enable);
+            string state = "";
+            string pageResult = "";
+            setyema setPage = new setyema(this.SetYeMa);
+            SetLbl_State setLabel = new SetLbl_State(this.SetLblState);
+            Setbtn enableStart = new Setbtn(this.btn_enable);
             // Each keyword starts its own count for the per-keyword limit.
             this.key_CaijiNum = 0;
             // The keywords are the box's non-empty lines, as Th_KeyCaiji splits them.
             int keyCount = Helper.splitSpecial(this.txt_keystr.Text.Trim(' '), "\r\n", true).Length;
 
-            int i2;
+            int rangePage;
             // All-pages mode starts at page 1 with no upper bound. It ends only when
-            // ByKeyBingLv_ms sets str2 to "1" or reports "停止".
+            // ByKeyBingLv_ms sets state to "1" or reports "停止".
             if (this.rb_all.Checked)
             {
-                int i = 1;
-                if (this.IsHandleCreated) this.Invoke(b, new object[] { false });
-                for (; ; ++i)
+                int page = 1;
+                if (this.IsHandleCreated) this.Invoke(enableStart, new object[] { false });
+                for (; ; ++page)
                 {
                     if (this.stop_state == "1")
                     {
-                        if (this.IsHandleCreated) this.Invoke(nd, new object[] { i, 2, suoyin });
+                        if (this.IsHandleCreated) this.Invoke(setLabel, new object[] { page, 2, suoyin });
                         return "停止";
                     }
-                    ss = this.ByKeyBingLv_ms(keystr, i.ToString(), ref str2);
-                    if (ss == "停止")
+                    pageResult = this.ByKeyBingLv_ms(keystr, page.ToString(), ref state);
+                    if (pageResult == "停止")
                     {
-                        if (this.IsHandleCreated) this.Invoke(nd, new object[] { i, 2, suoyin });
+                        if (this.IsHandleCreated) this.Invoke(setLabel, new object[] { page, 2, suoyin });
                         return "停止";
                     }
-                    if (str2 == "1")
+                    if (state == "1")
                         break;
-                    if (this.IsHandleCreated) this.Invoke(nd, new object[] { i, 3, suoyin });
+                    if (this.IsHandleCreated) this.Invoke(setLabel, new object[] { page, 3, suoyin });
                 }
-                if (this.IsHandleCreated) this.Invoke(nd, new object[] { i, 1, suoyin });
+                if (this.IsHandleCreated) this.Invoke(setLabel, new object[] { page, 1, suoyin });
                 // Start is re-enabled only after the last keyword. With no CRLF the box holds one
                 // keyword. Otherwise suoyin + 1 == keyCount marks the last one. For example,
                 // "a\r\nb\r\nc\r\n" holds 3 keywords and its last keyword has suoyin 2.
                 if (Regex.Matches(this.txt_keystr.Text, @"\r\n").Count == 0)
                 {
-                    if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
+                    if (this.IsHandleCreated) this.Invoke(enableStart, new object[] { true });
                     return "完成";
                 }
                 // An earlier keyword returns without re-enabling Start, because the caller goes on
                 // to the next keyword.
                 if ((suoyin + 1) != keyCount)
                     return "完成";
-                if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
+                if (this.IsHandleCreated) this.Invoke(enableStart, new object[] { true });
                 return "完成";
             }
 
@@ -528,97 +527,97 @@ namespace PddCaiji
             // throw, and that is caught in Th_KeyCaiji.
             if (this.cb_jinCaiji.Checked)
             {
-                if (this.IsHandleCreated) this.Invoke(b, new object[] { false });
-                string txt = this.textBox3.Text.Trim(new char[] { ' ' });
-                string str4 = this.textBox4.Text.Trim(new char[] { ' ' });
-                if (string.IsNullOrEmpty(txt) || string.IsNullOrEmpty(str4))
+                if (this.IsHandleCreated) this.Invoke(enableStart, new object[] { false });
+                string startPage = this.textBox3.Text.Trim(new char[] { ' ' });
+                string endPage = this.textBox4.Text.Trim(new char[] { ' ' });
+                if (string.IsNullOrEmpty(startPage) || string.IsNullOrEmpty(endPage))
                 {
                     MessageBox.Show("两个页数都不能为空");
-                    if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
+                    if (this.IsHandleCreated) this.Invoke(enableStart, new object[] { true });
                     return "停止";
                 }
-                if (int.Parse(txt) > int.Parse(str4))
+                if (int.Parse(startPage) > int.Parse(endPage))
                 {
                     MessageBox.Show("左侧页数不能大于右侧页数，请修改");
-                    if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
+                    if (this.IsHandleCreated) this.Invoke(enableStart, new object[] { true });
                     return "停止";
                 }
                 // A one-page range fetches that page once instead of entering the loop.
-                if (txt == str4)
+                if (startPage == endPage)
                 {
                     if (this.stop_state == "1")
                     {
-                        if (this.IsHandleCreated) this.Invoke(nd, new object[] { int.Parse(txt), 2, suoyin });
-                        if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
+                        if (this.IsHandleCreated) this.Invoke(setLabel, new object[] { int.Parse(startPage), 2, suoyin });
+                        if (this.IsHandleCreated) this.Invoke(enableStart, new object[] { true });
                         return "停止";
                     }
-                    ss = this.ByKeyBingLv_ms(keystr, txt.ToString(), ref str2);
-                    if (ss == "停止")
+                    pageResult = this.ByKeyBingLv_ms(keystr, startPage, ref state);
+                    if (pageResult == "停止")
                     {
-                        if (this.IsHandleCreated) this.Invoke(nd, new object[] { int.Parse(txt), 2, suoyin });
+                        if (this.IsHandleCreated) this.Invoke(setLabel, new object[] { int.Parse(startPage), 2, suoyin });
                         return "停止";
                     }
-                    if (str2 == "1")
+                    if (state == "1")
                     {
-                        if (this.IsHandleCreated) this.Invoke(nd, new object[] { int.Parse(txt), 1, suoyin });
+                        if (this.IsHandleCreated) this.Invoke(setLabel, new object[] { int.Parse(startPage), 1, suoyin });
                         if (Regex.Matches(this.txt_keystr.Text, @"\r\n").Count == 0)
                         {
-                            this.Invoke(b, new object[] { true });
+                            this.Invoke(enableStart, new object[] { true });
                         }
                         else if ((suoyin + 1) == keyCount)
                         {
-                            if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
+                            if (this.IsHandleCreated) this.Invoke(enableStart, new object[] { true });
                         }
                         return "完成";
                     }
-                    if (this.IsHandleCreated) this.Invoke(nd, new object[] { int.Parse(txt), 1, suoyin });
+                    if (this.IsHandleCreated) this.Invoke(setLabel, new object[] { int.Parse(startPage), 1, suoyin });
                     if (this.IsHandleCreated && (suoyin + 1) == keyCount)
-                        this.Invoke(b, new object[] { true });
-                    return str;
+                        this.Invoke(enableStart, new object[] { true });
+                    return "";
                 }
                 // Pages run from the start page to the end page inclusive. For 3 and 5 that is
-                // pages 3, 4 and 5. The loop ends early when str2 comes back "1".
-                i2 = int.Parse(txt);
+                // pages 3, 4 and 5. The loop ends early when state comes back "1".
+                rangePage = int.Parse(startPage);
                 while (true)
                 {
-                    if (this.IsHandleCreated) this.Invoke(setyema1, new object[] { i2, this.textBox3 });
-                    if (this.IsHandleCreated) this.Invoke(nd, new object[] { i2, 0, suoyin });
+                    if (this.IsHandleCreated) this.Invoke(setPage, new object[] { rangePage, this.textBox3 });
+                    if (this.IsHandleCreated) this.Invoke(setLabel, new object[] { rangePage, 0, suoyin });
                     // Stop is checked after the status update for this page but before it is
                     // fetched. A stop therefore reports a page that was never fetched.
                     if (this.stop_state == "1")
                         break;
 
-                    ss = this.ByKeyBingLv_ms(keystr, i2.ToString(), ref str2);
-                    if (ss == "停止")
+                    pageResult = this.ByKeyBingLv_ms(keystr, rangePage.ToString(), ref state);
+                    if (pageResult == "停止")
                     {
-                        if (this.IsHandleCreated) this.Invoke(nd, new object[] { i2, 2, suoyin });
+                        if (this.IsHandleCreated) this.Invoke(setLabel, new object[] { rangePage, 2, suoyin });
                         return "停止";
                     }
-                    if ((str2 == "1") || (i2 == int.Parse(str4)))
+                    if ((state == "1") || (rangePage == int.Parse(endPage)))
                     {
-                        if (this.IsHandleCreated) this.Invoke(nd, new object[] { i2, 1, suoyin });
+                        if (this.IsHandleCreated) this.Invoke(setLabel, new object[] { rangePage, 1, suoyin });
                         if (Regex.Matches(this.txt_keystr.Text, @"\r\n").Count == 0)
                         {
-                            if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
+                            if (this.IsHandleCreated) this.Invoke(enableStart, new object[] { true });
                         }
                         else if ((suoyin + 1) == keyCount)
                         {
-                            if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
+                            if (this.IsHandleCreated) this.Invoke(enableStart, new object[] { true });
                         }
                         return "完成";
                     }
-                    if (this.IsHandleCreated) this.Invoke(nd, new object[] { i2, 3, suoyin });
-                    i2++;
+                    if (this.IsHandleCreated) this.Invoke(setLabel, new object[] { rangePage, 3, suoyin });
+                    rangePage++;
                 }
                 // This is reached only through the stop break above, never after a normal last
                 // page.
-                if (this.IsHandleCreated) this.Invoke(nd, new object[] { i2, 2, suoyin });
-                if (this.IsHandleCreated) this.Invoke(b, new object[] { true });
+                if (this.IsHandleCreated) this.Invoke(setLabel, new object[] { rangePage, 2, suoyin });
+                if (this.IsHandleCreated) this.Invoke(enableStart, new object[] { true });
                 return "停止";
             }
             // With neither mode selected nothing is fetched. "" is returned, which the caller does
             // not treat as a stop.
-            return str;
+            return "";
         }
 
         [DllImport("data.dll")]
