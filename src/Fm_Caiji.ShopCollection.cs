@@ -310,12 +310,12 @@ namespace PddCaiji
         {
             try
             {
-                int model = 0;
+                int pageNumber = 0;
                 count_num = 0;
-                addLv4 ss4 = new addLv4(clerl);
+                ClearLv clearList = new ClearLv(clearShopList);
                 // GetData runs on a worker thread, so the clear step is marshalled to the UI
                 // thread.
-                this.Invoke(ss4);
+                this.Invoke(clearList);
                 stop_state = "0";
                 String stop = "";
                 while (true)
@@ -327,9 +327,9 @@ namespace PddCaiji
                         break;
                     }
 
-                    // model is incremented before the request, so the first page requested is page
+                    // pageNumber is incremented before the request, so the first page requested is page
                     // 1 and each loop pass fetches the next page of 20.
-                    model++;
+                    pageNumber++;
                     Dictionary<string, object> dic = new Dictionary<string, object>();
                     dic.Add("type", "pdd.ddk.merchant.list.get");
                     if (has_clt_cpn != "")
@@ -356,7 +356,7 @@ namespace PddCaiji
                     {
                         dic.Add("cat_id", catid);
                     }
-                    dic.Add("page_number", model);
+                    dic.Add("page_number", pageNumber);
                     dic.Add("page_size", "20");
                     string Res = common_api_pddByToken(dic, 2, "", GlobalParams.token);
                     List<InfoModel> infomodel_listSample = new List<InfoModel>();
@@ -525,15 +525,15 @@ namespace PddCaiji
                         }
                         else
                         {
-                            addLv3 ss3 = new addLv3(btnstate);
-                            this.Invoke(ss3);
+                            SetBtnState restoreKaishi = new SetBtnState(btnstate);
+                            this.Invoke(restoreKaishi);
                             break;
                         }
                     }
                     else
                     {
-                        addLv3 ss3 = new addLv3(btnstate);
-                        this.Invoke(ss3);
+                        SetBtnState restoreKaishi = new SetBtnState(btnstate);
+                        this.Invoke(restoreKaishi);
                         break;
                     }
 
@@ -547,9 +547,8 @@ namespace PddCaiji
                         {
                             Directory.CreateDirectory(filePathdirectory);
                         }
-                        string savetxtPath = "";
-                        savetxtPath = Application.StartupPath + "\\导出文件\\商品链接保存到本地.txt";
-                        Setbtn ss = new Setbtn(btn_enable2);
+                        string savetxtPath = Application.StartupPath + "\\导出文件\\商品链接保存到本地.txt";
+                        Setbtn enableKaishi = new Setbtn(btn_enable2);
                         for (int i = 0; i < infomodel_listSample.Count; i++)
                         {
                             // Trial limit: the check runs before each shop is written. count_num
@@ -588,7 +587,7 @@ namespace PddCaiji
                             // btnstate.
                             if (stop_state == "1")
                             {
-                                if (this.IsHandleCreated) this.Invoke(ss, new object[] { true });
+                                if (this.IsHandleCreated) this.Invoke(enableKaishi, new object[] { true });
                                 return;
                             }
                         }
@@ -597,7 +596,7 @@ namespace PddCaiji
                     {
                         if (infomodel_listSample.Count > 0)
                         {
-                            Setbtn ss = new Setbtn(btn_enable2);
+                            Setbtn enableKaishi = new Setbtn(btn_enable2);
                             for (int a = 0; a < infomodel_listSample.Count; a++)
                             {
                                 // Same trial cap as the save-to-file branch, checked before each
@@ -644,17 +643,17 @@ namespace PddCaiji
                                         Helper.GetFuwuqiNum(10);
                                     }
                                 }
-                                addLv ss1 = new addLv(addListView2);
+                                addLv addRow = new addLv(addListView2);
                                 if (this.IsHandleCreated)
                                 {
                                     // Rows are added through Invoke because this method runs on
                                     // the background thread. The check skips the call if the form
                                     // has no handle.
-                                    this.Invoke(ss1, new object[] { item });
+                                    this.Invoke(addRow, new object[] { item });
                                 }
                                 if (stop_state == "1")
                                 {
-                                    if (this.IsHandleCreated) this.Invoke(ss, new object[] { true });
+                                    if (this.IsHandleCreated) this.Invoke(enableKaishi, new object[] { true });
                                     return;
                                 }
                             }
@@ -662,14 +661,14 @@ namespace PddCaiji
                     }
                     #endregion
                 }
-                addLv3 ss2 = new addLv3(btnstate);
-                this.Invoke(ss2);
+                SetBtnState restoreAtEnd = new SetBtnState(btnstate);
+                this.Invoke(restoreAtEnd);
             }
             catch (Exception ex)
             {
                 // Any parse or network failure ends the run here, and 开始 is usable again.
                 MessageBox.Show(ex.Message);
-                if (this.IsHandleCreated) this.Invoke(new addLv3(btnstate));
+                if (this.IsHandleCreated) this.Invoke(new SetBtnState(btnstate));
             }
         }
 
@@ -680,8 +679,8 @@ namespace PddCaiji
         private void btn_tingzhi_Click(object sender, EventArgs e)
         {
             stop_state = "1";
-            addLv3 ss = new addLv3(btnstate);
-            this.Invoke(ss);
+            SetBtnState restoreKaishi = new SetBtnState(btnstate);
+            this.Invoke(restoreKaishi);
         }
 
         #endregion

@@ -111,10 +111,10 @@ namespace PddCaiji
         public delegate void addLv(ListViewItem lv);
         //委托__给店铺数量统计的ListView添加行
         public delegate void addDpLv(ListViewItem lv);
+        //委托_清空店铺列表
+        public delegate void ClearLv();
         //委托_更改获取数量成功控件属性
-        public delegate void addLv4();
-        //委托_更改获取数量成功控件属性
-        public delegate void addLv3();
+        public delegate void SetBtnState();
         #endregion
     }
 
