@@ -54,7 +54,7 @@ namespace PddCaiji
             {
                 btn_zhicun.Visible = false;
             }
-            this.Text = "拼多多采集店铺链接 V" + TianMaoTaoBao_WholePage.GlobalParams.banben_Array[0].ToString();
+            this.Text = "拼多多采集店铺链接 V" + TianMaoTaoBao_WholePage.GlobalParams.banben_Array[0];
             btn_zhicun.Text = "升级为钻石版";
 
             // Both values must be integer strings for Convert.ToInt32. Empty or null ones fall
@@ -126,11 +126,9 @@ namespace PddCaiji
             List<string> strL = new List<string>();
             StreamReader sr = new StreamReader(path, Encoding.GetEncoding("gbk"));
             String line;
-            int i = 0;
             while ((line = sr.ReadLine()) != null)
             {
-                strL.Add(line.ToString());
-                i++;
+                strL.Add(line);
             }
             sr.Close();
             sr.Dispose();
@@ -524,7 +522,6 @@ namespace PddCaiji
                 if (Program.args_list[2] == "0")
                 {
 
-                    string Total = string.Empty;
                     List<string> list_one_array = new List<string>();
 
                     string guolv_value = txt_guolv.Text.Trim(' ');
@@ -545,15 +542,13 @@ namespace PddCaiji
                             // still to be checked.
                             for (int i = lv_goodsinfo.Items.Count - 1; i >= 0; i--)
                             {
-                                Total = "";
-
                                 int index = lv_goodsinfo.Items[i].Index;
                                 string goodsTitle = lv_goodsinfo.Items[i].SubItems[1].Text;//宝贝标题
 
                                 int countTemp = 0;
-                                foreach (String str in list_one_array)
+                                foreach (String keyword in list_one_array)
                                 {
-                                    if (!goodsTitle.Contains(str))
+                                    if (!goodsTitle.Contains(keyword))
                                     {
                                         countTemp++;
                                     }
@@ -616,11 +611,8 @@ namespace PddCaiji
         /// </summary>
         private string GetSuijiShu(int yeshu)
         {
-            string str = "";
-            List<string> StrList_tmp = new List<string>();
             Random r = new Random();
-            str = r.Next(yeshu * 20 - 20 + 1, yeshu * 20).ToString();
-            return str;
+            return r.Next(yeshu * 20 - 20 + 1, yeshu * 20).ToString();
         }
 
         private void btn_dpcjStop_Click(object sender, EventArgs e)
@@ -695,7 +687,6 @@ namespace PddCaiji
         }
         private void toolStripMenuItem18_Click(object sender, EventArgs e)
         {
-            string str = "";
         }
         private void toolStripMenuItem19_Click(object sender, EventArgs e)
         {
@@ -706,8 +697,6 @@ namespace PddCaiji
 
         private void toolStripMenuItem20_Click(object sender, EventArgs e)
         {
-            List<string> name_list = new List<string>();
-            List<string> wangwang_list = new List<string>();
             if (Program.args_list.Count > 0)
             {
             }
