@@ -232,18 +232,18 @@ namespace PddCaiji
 			this.btn_dakaiWz = new global::System.Windows.Forms.Button();
 			this.cb_save_txt2 = new global::System.Windows.Forms.CheckBox();
 			this.contextMenuStrip4 = new global::System.Windows.Forms.ContextMenuStrip(this.components);
-			this.toolStripMenuItem27全选 = new global::System.Windows.Forms.ToolStripMenuItem();
-			this.toolStripMenuItem27反选 = new global::System.Windows.Forms.ToolStripMenuItem();
-			this.toolStripMenuItem27删除选中 = new global::System.Windows.Forms.ToolStripMenuItem();
-			this.toolStripMenuItem27清空所有 = new global::System.Windows.Forms.ToolStripMenuItem();
-			this.toolStripMenuItem27导出全部店铺链接 = new global::System.Windows.Forms.ToolStripMenuItem();
-			this.toolStripMenuItem27复制全部店铺链接 = new global::System.Windows.Forms.ToolStripMenuItem();
-			this.toolStripMenuItem27导出全部店铺ID = new global::System.Windows.Forms.ToolStripMenuItem();
-			this.toolStripMenuItem27复制全部店铺ID = new global::System.Windows.Forms.ToolStripMenuItem();
-			this.toolStripMenuItem27导出选中店铺链接 = new global::System.Windows.Forms.ToolStripMenuItem();
-			this.toolStripMenuItem27复制选中店铺链接 = new global::System.Windows.Forms.ToolStripMenuItem();
-			this.toolStripMenuItem27导出选中店铺ID = new global::System.Windows.Forms.ToolStripMenuItem();
-			this.toolStripMenuItem27复制选中店铺ID = new global::System.Windows.Forms.ToolStripMenuItem();
+			this.全选ToolStripMenuItem = new global::System.Windows.Forms.ToolStripMenuItem();
+			this.反选ToolStripMenuItem = new global::System.Windows.Forms.ToolStripMenuItem();
+			this.删除选中ToolStripMenuItem = new global::System.Windows.Forms.ToolStripMenuItem();
+			this.清空所有ToolStripMenuItem = new global::System.Windows.Forms.ToolStripMenuItem();
+			this.导出全部店铺链接ToolStripMenuItem = new global::System.Windows.Forms.ToolStripMenuItem();
+			this.复制全部店铺链接ToolStripMenuItem = new global::System.Windows.Forms.ToolStripMenuItem();
+			this.导出全部店铺IDToolStripMenuItem = new global::System.Windows.Forms.ToolStripMenuItem();
+			this.复制全部店铺IDToolStripMenuItem = new global::System.Windows.Forms.ToolStripMenuItem();
+			this.导出选中店铺链接ToolStripMenuItem = new global::System.Windows.Forms.ToolStripMenuItem();
+			this.复制选中店铺链接ToolStripMenuItem = new global::System.Windows.Forms.ToolStripMenuItem();
+			this.导出选中店铺IDToolStripMenuItem = new global::System.Windows.Forms.ToolStripMenuItem();
+			this.复制选中店铺IDToolStripMenuItem = new global::System.Windows.Forms.ToolStripMenuItem();
 			this.tabControl1.SuspendLayout();
 			this.tabPage1.SuspendLayout();
 			this.tabControl2.SuspendLayout();
@@ -561,7 +561,7 @@ namespace PddCaiji
 			this.tb_coupon_amount.Name = "tb_coupon_amount";
 			this.tb_coupon_amount.Size = new global::System.Drawing.Size(46, 21);
 			this.tb_coupon_amount.TabIndex = 58;
-			this.tb_coupon_amount.TextChanged += new global::System.EventHandler(this.textBox2_TextChanged);
+			this.tb_coupon_amount.TextChanged += new global::System.EventHandler(this.tb_coupon_amount_TextChanged);
 			this.txt_Cj_jiage2.Location = new global::System.Drawing.Point(793, 32);
 			this.txt_Cj_jiage2.Name = "txt_Cj_jiage2";
 			this.txt_Cj_jiage2.Size = new global::System.Drawing.Size(45, 21);
@@ -1663,69 +1663,69 @@ namespace PddCaiji
 			this.cb_save_txt2.CheckedChanged += new global::System.EventHandler(this.cb_save_txt2_CheckedChanged);
 			this.contextMenuStrip4.Items.AddRange(new global::System.Windows.Forms.ToolStripItem[]
 			{
-				this.toolStripMenuItem27全选,
-				this.toolStripMenuItem27反选,
-				this.toolStripMenuItem27删除选中,
-				this.toolStripMenuItem27清空所有,
-				this.toolStripMenuItem27导出全部店铺链接,
-				this.toolStripMenuItem27复制全部店铺链接,
-				this.toolStripMenuItem27导出全部店铺ID,
-				this.toolStripMenuItem27复制全部店铺ID,
-				this.toolStripMenuItem27导出选中店铺链接,
-				this.toolStripMenuItem27复制选中店铺链接,
-				this.toolStripMenuItem27导出选中店铺ID,
-				this.toolStripMenuItem27复制选中店铺ID
+				this.全选ToolStripMenuItem,
+				this.反选ToolStripMenuItem,
+				this.删除选中ToolStripMenuItem,
+				this.清空所有ToolStripMenuItem,
+				this.导出全部店铺链接ToolStripMenuItem,
+				this.复制全部店铺链接ToolStripMenuItem,
+				this.导出全部店铺IDToolStripMenuItem,
+				this.复制全部店铺IDToolStripMenuItem,
+				this.导出选中店铺链接ToolStripMenuItem,
+				this.复制选中店铺链接ToolStripMenuItem,
+				this.导出选中店铺IDToolStripMenuItem,
+				this.复制选中店铺IDToolStripMenuItem
 			});
 			this.contextMenuStrip4.Name = "contextMenuStrip4";
 			this.contextMenuStrip4.Size = new global::System.Drawing.Size(173, 268);
-			this.toolStripMenuItem27全选.Name = "toolStripMenuItem27全选";
-			this.toolStripMenuItem27全选.Size = new global::System.Drawing.Size(172, 22);
-			this.toolStripMenuItem27全选.Text = "全选";
-			this.toolStripMenuItem27全选.Click += new global::System.EventHandler(this.toolStripMenuItem27全选_Click);
-			this.toolStripMenuItem27反选.Name = "toolStripMenuItem27反选";
-			this.toolStripMenuItem27反选.Size = new global::System.Drawing.Size(172, 22);
-			this.toolStripMenuItem27反选.Text = "反选";
-			this.toolStripMenuItem27反选.Click += new global::System.EventHandler(this.toolStripMenuItem27反选_Click);
-			this.toolStripMenuItem27删除选中.Name = "toolStripMenuItem27删除选中";
-			this.toolStripMenuItem27删除选中.Size = new global::System.Drawing.Size(172, 22);
-			this.toolStripMenuItem27删除选中.Text = "删除选中";
-			this.toolStripMenuItem27删除选中.Click += new global::System.EventHandler(this.toolStripMenuItem27删除选中_Click);
-			this.toolStripMenuItem27清空所有.Name = "toolStripMenuItem27清空所有";
-			this.toolStripMenuItem27清空所有.Size = new global::System.Drawing.Size(172, 22);
-			this.toolStripMenuItem27清空所有.Text = "清空所有";
-			this.toolStripMenuItem27清空所有.Click += new global::System.EventHandler(this.toolStripMenuItem27清空所有_Click);
-			this.toolStripMenuItem27导出全部店铺链接.Name = "toolStripMenuItem27导出全部店铺链接";
-			this.toolStripMenuItem27导出全部店铺链接.Size = new global::System.Drawing.Size(172, 22);
-			this.toolStripMenuItem27导出全部店铺链接.Text = "导出全部店铺链接";
-			this.toolStripMenuItem27导出全部店铺链接.Click += new global::System.EventHandler(this.toolStripMenuItem27导出全部店铺链接_Click);
-			this.toolStripMenuItem27复制全部店铺链接.Name = "toolStripMenuItem27复制全部店铺链接";
-			this.toolStripMenuItem27复制全部店铺链接.Size = new global::System.Drawing.Size(172, 22);
-			this.toolStripMenuItem27复制全部店铺链接.Text = "复制全部店铺链接";
-			this.toolStripMenuItem27复制全部店铺链接.Click += new global::System.EventHandler(this.toolStripMenuItem27复制全部店铺链接_Click);
-			this.toolStripMenuItem27导出全部店铺ID.Name = "toolStripMenuItem27导出全部店铺ID";
-			this.toolStripMenuItem27导出全部店铺ID.Size = new global::System.Drawing.Size(172, 22);
-			this.toolStripMenuItem27导出全部店铺ID.Text = "导出全部店铺ID";
-			this.toolStripMenuItem27导出全部店铺ID.Click += new global::System.EventHandler(this.toolStripMenuItem27导出全部店铺ID_Click);
-			this.toolStripMenuItem27复制全部店铺ID.Name = "toolStripMenuItem27复制全部店铺ID";
-			this.toolStripMenuItem27复制全部店铺ID.Size = new global::System.Drawing.Size(172, 22);
-			this.toolStripMenuItem27复制全部店铺ID.Text = "复制全部店铺ID";
-			this.toolStripMenuItem27复制全部店铺ID.Click += new global::System.EventHandler(this.toolStripMenuItem27复制全部店铺ID_Click);
-			this.toolStripMenuItem27导出选中店铺链接.Name = "toolStripMenuItem27导出选中店铺链接";
-			this.toolStripMenuItem27导出选中店铺链接.Size = new global::System.Drawing.Size(172, 22);
-			this.toolStripMenuItem27导出选中店铺链接.Text = "导出选中店铺链接";
-			this.toolStripMenuItem27导出选中店铺链接.Click += new global::System.EventHandler(this.toolStripMenuItem27导出选中店铺链接_Click);
-			this.toolStripMenuItem27复制选中店铺链接.Name = "toolStripMenuItem27复制选中店铺链接";
-			this.toolStripMenuItem27复制选中店铺链接.Size = new global::System.Drawing.Size(172, 22);
-			this.toolStripMenuItem27复制选中店铺链接.Text = "复制选中店铺链接";
-			this.toolStripMenuItem27复制选中店铺链接.Click += new global::System.EventHandler(this.toolStripMenuItem27复制选中店铺链接_Click);
-			this.toolStripMenuItem27导出选中店铺ID.Name = "toolStripMenuItem27导出选中店铺ID";
-			this.toolStripMenuItem27导出选中店铺ID.Size = new global::System.Drawing.Size(172, 22);
-			this.toolStripMenuItem27导出选中店铺ID.Text = "导出选中店铺ID";
-			this.toolStripMenuItem27导出选中店铺ID.Click += new global::System.EventHandler(this.toolStripMenuItem27导出选中店铺ID_Click);
-			this.toolStripMenuItem27复制选中店铺ID.Name = "toolStripMenuItem27复制选中店铺ID";
-			this.toolStripMenuItem27复制选中店铺ID.Size = new global::System.Drawing.Size(172, 22);
-			this.toolStripMenuItem27复制选中店铺ID.Text = "复制选中店铺ID";
-			this.toolStripMenuItem27复制选中店铺ID.Click += new global::System.EventHandler(this.toolStripMenuItem27复制选中店铺ID_Click);
+			this.全选ToolStripMenuItem.Name = "全选ToolStripMenuItem";
+			this.全选ToolStripMenuItem.Size = new global::System.Drawing.Size(172, 22);
+			this.全选ToolStripMenuItem.Text = "全选";
+			this.全选ToolStripMenuItem.Click += new global::System.EventHandler(this.全选ToolStripMenuItem_Click);
+			this.反选ToolStripMenuItem.Name = "反选ToolStripMenuItem";
+			this.反选ToolStripMenuItem.Size = new global::System.Drawing.Size(172, 22);
+			this.反选ToolStripMenuItem.Text = "反选";
+			this.反选ToolStripMenuItem.Click += new global::System.EventHandler(this.反选ToolStripMenuItem_Click);
+			this.删除选中ToolStripMenuItem.Name = "删除选中ToolStripMenuItem";
+			this.删除选中ToolStripMenuItem.Size = new global::System.Drawing.Size(172, 22);
+			this.删除选中ToolStripMenuItem.Text = "删除选中";
+			this.删除选中ToolStripMenuItem.Click += new global::System.EventHandler(this.删除选中ToolStripMenuItem_Click);
+			this.清空所有ToolStripMenuItem.Name = "清空所有ToolStripMenuItem";
+			this.清空所有ToolStripMenuItem.Size = new global::System.Drawing.Size(172, 22);
+			this.清空所有ToolStripMenuItem.Text = "清空所有";
+			this.清空所有ToolStripMenuItem.Click += new global::System.EventHandler(this.清空所有ToolStripMenuItem_Click);
+			this.导出全部店铺链接ToolStripMenuItem.Name = "导出全部店铺链接ToolStripMenuItem";
+			this.导出全部店铺链接ToolStripMenuItem.Size = new global::System.Drawing.Size(172, 22);
+			this.导出全部店铺链接ToolStripMenuItem.Text = "导出全部店铺链接";
+			this.导出全部店铺链接ToolStripMenuItem.Click += new global::System.EventHandler(this.导出全部店铺链接ToolStripMenuItem_Click);
+			this.复制全部店铺链接ToolStripMenuItem.Name = "复制全部店铺链接ToolStripMenuItem";
+			this.复制全部店铺链接ToolStripMenuItem.Size = new global::System.Drawing.Size(172, 22);
+			this.复制全部店铺链接ToolStripMenuItem.Text = "复制全部店铺链接";
+			this.复制全部店铺链接ToolStripMenuItem.Click += new global::System.EventHandler(this.复制全部店铺链接ToolStripMenuItem_Click);
+			this.导出全部店铺IDToolStripMenuItem.Name = "导出全部店铺IDToolStripMenuItem";
+			this.导出全部店铺IDToolStripMenuItem.Size = new global::System.Drawing.Size(172, 22);
+			this.导出全部店铺IDToolStripMenuItem.Text = "导出全部店铺ID";
+			this.导出全部店铺IDToolStripMenuItem.Click += new global::System.EventHandler(this.导出全部店铺IDToolStripMenuItem_Click);
+			this.复制全部店铺IDToolStripMenuItem.Name = "复制全部店铺IDToolStripMenuItem";
+			this.复制全部店铺IDToolStripMenuItem.Size = new global::System.Drawing.Size(172, 22);
+			this.复制全部店铺IDToolStripMenuItem.Text = "复制全部店铺ID";
+			this.复制全部店铺IDToolStripMenuItem.Click += new global::System.EventHandler(this.复制全部店铺IDToolStripMenuItem_Click);
+			this.导出选中店铺链接ToolStripMenuItem.Name = "导出选中店铺链接ToolStripMenuItem";
+			this.导出选中店铺链接ToolStripMenuItem.Size = new global::System.Drawing.Size(172, 22);
+			this.导出选中店铺链接ToolStripMenuItem.Text = "导出选中店铺链接";
+			this.导出选中店铺链接ToolStripMenuItem.Click += new global::System.EventHandler(this.导出选中店铺链接ToolStripMenuItem_Click);
+			this.复制选中店铺链接ToolStripMenuItem.Name = "复制选中店铺链接ToolStripMenuItem";
+			this.复制选中店铺链接ToolStripMenuItem.Size = new global::System.Drawing.Size(172, 22);
+			this.复制选中店铺链接ToolStripMenuItem.Text = "复制选中店铺链接";
+			this.复制选中店铺链接ToolStripMenuItem.Click += new global::System.EventHandler(this.复制选中店铺链接ToolStripMenuItem_Click);
+			this.导出选中店铺IDToolStripMenuItem.Name = "导出选中店铺IDToolStripMenuItem";
+			this.导出选中店铺IDToolStripMenuItem.Size = new global::System.Drawing.Size(172, 22);
+			this.导出选中店铺IDToolStripMenuItem.Text = "导出选中店铺ID";
+			this.导出选中店铺IDToolStripMenuItem.Click += new global::System.EventHandler(this.导出选中店铺IDToolStripMenuItem_Click);
+			this.复制选中店铺IDToolStripMenuItem.Name = "复制选中店铺IDToolStripMenuItem";
+			this.复制选中店铺IDToolStripMenuItem.Size = new global::System.Drawing.Size(172, 22);
+			this.复制选中店铺IDToolStripMenuItem.Text = "复制选中店铺ID";
+			this.复制选中店铺IDToolStripMenuItem.Click += new global::System.EventHandler(this.复制选中店铺IDToolStripMenuItem_Click);
 			this.AutoScaleDimensions = new global::System.Drawing.SizeF(6f, 12f);
 			this.AutoScaleMode = global::System.Windows.Forms.AutoScaleMode.Font;
 			this.BackColor = global::System.Drawing.Color.White;

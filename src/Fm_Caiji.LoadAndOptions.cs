@@ -1125,10 +1125,7 @@ namespace PddCaiji
             Helper.SaveValue("sort", comboBox1.SelectedIndex.ToString());
         }
 
-        /// <summary>
-        /// This handler saves tb_coupon_amount's text under the key "tb_coupon_amount".
-        /// </summary>
-        private void textBox2_TextChanged(object sender, EventArgs e)
+        private void tb_coupon_amount_TextChanged(object sender, EventArgs e)
         {
             Helper.SaveValue("tb_coupon_amount", tb_coupon_amount.Text.Trim(' '));
         }

@@ -708,7 +708,7 @@ namespace PddCaiji
 
         }
 
-        private void toolStripMenuItem27全选_Click(object sender, EventArgs e)
+        private void 全选ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             try
             {
@@ -728,7 +728,7 @@ namespace PddCaiji
 
 
 
-        private void toolStripMenuItem27反选_Click(object sender, EventArgs e)
+        private void 反选ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             try
             {
@@ -754,7 +754,7 @@ namespace PddCaiji
 
         }
 
-        private void toolStripMenuItem27删除选中_Click(object sender, EventArgs e)
+        private void 删除选中ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             try
             {
@@ -785,7 +785,7 @@ namespace PddCaiji
 
         }
 
-        private void toolStripMenuItem27清空所有_Click(object sender, EventArgs e)
+        private void 清空所有ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             try
             {
@@ -801,7 +801,7 @@ namespace PddCaiji
         }
 
 
-        private void toolStripMenuItem27导出全部店铺链接_Click(object sender, EventArgs e)
+        private void 导出全部店铺链接ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             try
             {
@@ -832,7 +832,7 @@ namespace PddCaiji
             }
 
         }
-        private void toolStripMenuItem27复制全部店铺链接_Click(object sender, EventArgs e)
+        private void 复制全部店铺链接ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             try
             {
@@ -855,7 +855,7 @@ namespace PddCaiji
             }
 
         }
-        private void toolStripMenuItem27导出全部店铺ID_Click(object sender, EventArgs e)
+        private void 导出全部店铺IDToolStripMenuItem_Click(object sender, EventArgs e)
         {
             try
             {
@@ -886,7 +886,7 @@ namespace PddCaiji
             }
 
         }
-        private void toolStripMenuItem27复制全部店铺ID_Click(object sender, EventArgs e)
+        private void 复制全部店铺IDToolStripMenuItem_Click(object sender, EventArgs e)
         {
             try
             {
@@ -910,7 +910,7 @@ namespace PddCaiji
 
         }
 
-        private void toolStripMenuItem27导出选中店铺链接_Click(object sender, EventArgs e)
+        private void 导出选中店铺链接ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             try
             {
@@ -941,7 +941,7 @@ namespace PddCaiji
             }
 
         }
-        private void toolStripMenuItem27复制选中店铺链接_Click(object sender, EventArgs e)
+        private void 复制选中店铺链接ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             try
             {
@@ -963,7 +963,7 @@ namespace PddCaiji
             }
 
         }
-        private void toolStripMenuItem27导出选中店铺ID_Click(object sender, EventArgs e)
+        private void 导出选中店铺IDToolStripMenuItem_Click(object sender, EventArgs e)
         {
             try
             {
@@ -993,7 +993,7 @@ namespace PddCaiji
             }
 
         }
-        private void toolStripMenuItem27复制选中店铺ID_Click(object sender, EventArgs e)
+        private void 复制选中店铺IDToolStripMenuItem_Click(object sender, EventArgs e)
         {
             try
             {

@@ -262,18 +262,18 @@ namespace PddCaiji
         private Label label55;
         private TextBox txt_keywork;
         private ContextMenuStrip contextMenuStrip4;
-        private ToolStripMenuItem toolStripMenuItem27全选;
-        private ToolStripMenuItem toolStripMenuItem27反选;
-        private ToolStripMenuItem toolStripMenuItem27删除选中;
-        private ToolStripMenuItem toolStripMenuItem27清空所有;
-        private ToolStripMenuItem toolStripMenuItem27导出全部店铺链接;
-        private ToolStripMenuItem toolStripMenuItem27复制全部店铺链接;
-        private ToolStripMenuItem toolStripMenuItem27导出全部店铺ID;
-        private ToolStripMenuItem toolStripMenuItem27复制全部店铺ID;
-        private ToolStripMenuItem toolStripMenuItem27导出选中店铺链接;
-        private ToolStripMenuItem toolStripMenuItem27复制选中店铺链接;
-        private ToolStripMenuItem toolStripMenuItem27导出选中店铺ID;
-        private ToolStripMenuItem toolStripMenuItem27复制选中店铺ID;
+        private ToolStripMenuItem 全选ToolStripMenuItem;
+        private ToolStripMenuItem 反选ToolStripMenuItem;
+        private ToolStripMenuItem 删除选中ToolStripMenuItem;
+        private ToolStripMenuItem 清空所有ToolStripMenuItem;
+        private ToolStripMenuItem 导出全部店铺链接ToolStripMenuItem;
+        private ToolStripMenuItem 复制全部店铺链接ToolStripMenuItem;
+        private ToolStripMenuItem 导出全部店铺IDToolStripMenuItem;
+        private ToolStripMenuItem 复制全部店铺IDToolStripMenuItem;
+        private ToolStripMenuItem 导出选中店铺链接ToolStripMenuItem;
+        private ToolStripMenuItem 复制选中店铺链接ToolStripMenuItem;
+        private ToolStripMenuItem 导出选中店铺IDToolStripMenuItem;
+        private ToolStripMenuItem 复制选中店铺IDToolStripMenuItem;
         /// <summary>
         /// The DoubleBuffer calls must come after InitializeComponent, because the list views they
         /// receive are created there.

@@ -184,7 +184,7 @@ namespace PddCaiji.Tests
                 Ui.Get<TextBox>(fm, "txt_keywork").Text = "星河";
                 ListView list = Collect(fm);
                 Assert.Equal(new[] { "100006", "100018", "100030", "100042" }, Ui.Column(list, 2));
-                ToolStripMenuItem Item(string name) => Ui.Get<ToolStripMenuItem>(fm, "toolStripMenuItem27" + name);
+                ToolStripMenuItem Item(string name) => Ui.Get<ToolStripMenuItem>(fm, name + "ToolStripMenuItem");
 
                 Item("全选").PerformClick();
                 Assert.Equal(4, list.SelectedItems.Count);
