@@ -126,7 +126,7 @@ namespace PddCaiji.Tests
         [InlineData("1.0.3", "", false)]
         public void VersionCompare_IsNumericPartByPart(string old, string served, bool newer)
         {
-            Assert.Equal(newer, Ui.Call(typeof(Helper), "banBenBIjiao", old, served));
+            Assert.Equal(newer, Ui.Call(typeof(Helper), "banBenBijiao", old, served));
         }
 
         [Fact]

@@ -59,14 +59,12 @@ namespace PddCaiji.common
         {
             string url = "http://www.update-host.example/app/banben.php";
             string url2 = "http://203.0.113.17/app/banben.php";
-            string html = "";
-            html = HttpHelper.HttpGet(url, "", "gbk");
+            string html = HttpHelper.HttpGet(url, "", "gbk");
             if (string.IsNullOrEmpty(html))
             {
                 html = HttpHelper.HttpGet(url2, "gbk");
             }
-            string htmltxt = "";
-            htmltxt = GetZhongjianStr(html, "PddShopIdCaiJiStart===", "===PddShopIdCaiJiEnd", "", "", 1, 1);
+            string htmltxt = GetZhongjianStr(html, "PddShopIdCaiJiStart===", "===PddShopIdCaiJiEnd", "", "", 1, 1);
             if (htmltxt.Contains("|"))
             {
                 string[] str2_array = htmltxt.Split('|');
@@ -92,7 +90,7 @@ namespace PddCaiji.common
                 string baocun_lujing = Directory.GetCurrentDirectory();
 
 
-                if (banBenBIjiao(Helper.GetValue("version"), newVersion))
+                if (banBenBijiao(Helper.GetValue("version"), newVersion))
                 {
                     MessageBox.Show("即将升级到最新版，升级后请重新点击\"拼多多店铺采集\"按钮\r\n");
                     string file_Name = Path.GetFileName(down_url);
@@ -114,7 +112,7 @@ namespace PddCaiji.common
         }
 
         //版本比较
-        private static bool banBenBIjiao(string old_v, string new_v)
+        private static bool banBenBijiao(string old_v, string new_v)
         {
             bool rst = false;
             try
@@ -591,8 +589,7 @@ namespace PddCaiji.common
             string url = "http://ware.124zhe.com/supply/supply/fetchShopCateInfo";
             string postdata = "shopUrl=" + HttpUtility.UrlEncode(dp_id) + "&search=y&sourceCode=" + source_s + "&isFastMode=1";
             string referer1 = "http://ware.124zhe.com/supply/supply/shop";
-            string cookie = cookie_ms;
-            cookie = cookie.Replace(" ", "");
+            string cookie = cookie_ms.Replace(" ", "");
 
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("X-CSRF-Token", csfs_token);
@@ -607,8 +604,7 @@ namespace PddCaiji.common
                 try
                 {
                     Model_domin.Rootobject rootobject = JsonConvert.DeserializeObject<Model_domin.Rootobject>(html);
-                    string jdDomain = rootobject.domain;
-                    dominStr = jdDomain;
+                    dominStr = rootobject.domain;
                     dpName_s = rootobject.seller;
                 }
                 catch (Exception)
@@ -678,12 +674,8 @@ namespace PddCaiji.common
         {
             try
             {
-                string strChange;
-                string strResult = "";
-                byte[] AsciiBytes = System.Text.Encoding.UTF8.GetBytes(str);
-
-                strChange = System.Text.Encoding.GetEncoding("GBK").GetString(AsciiBytes);
-                return strChange;
+                byte[] utf8Bytes = System.Text.Encoding.UTF8.GetBytes(str);
+                return System.Text.Encoding.GetEncoding("GBK").GetString(utf8Bytes);
             }
             catch (Exception)
             {
