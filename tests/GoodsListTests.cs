@@ -5,7 +5,7 @@ using Xunit;
 
 namespace PddCaiji.Tests
 {
-    /// <summary>Jobs 11 to 13: the goods list's tools and menu, and the shop-link list of the hidden page.</summary>
+    /// <summary>The goods list's tools and menu, and the shop-link list of the hidden page.</summary>
     public class GoodsListTests
     {
         /// <summary>A paid user's window with the 14 goods of 手机壳 listed.</summary>

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace PddCaiji.Tests
 {
-    /// <summary>Jobs 9 and 10: keyword goods collection on the hidden tab, run through its wired handlers.</summary>
+    /// <summary>Keyword goods collection on the hidden tab and its stop, run through their wired handlers.</summary>
     public class KeywordTests
     {
         internal const string Link = "https://mobile.yangkeduo.com/goods.html?goods_id=";

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace PddCaiji.Tests
 {
-    /// <summary>Jobs 1 and 2: the launch through Program.Main and the update it may lead to.</summary>
+    /// <summary>The launch through Program.Main and the update it may lead to.</summary>
     public class LaunchTests
     {
         /// <summary>Runs Program.Main with the arguments, calling idle whenever its message loop is idle.</summary>

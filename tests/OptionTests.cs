@@ -6,7 +6,7 @@ using Xunit;
 
 namespace PddCaiji.Tests
 {
-    /// <summary>Jobs 6 to 8: saved options, 打开保存位置 and the two browser buttons.</summary>
+    /// <summary>Saved options, 打开保存位置 and the two browser buttons.</summary>
     public class OptionTests
     {
         [Fact]

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace PddCaiji.Tests
 {
-    /// <summary>Jobs 3 to 5: shop collection on 店铺采集, its stop button and its list menu.</summary>
+    /// <summary>Shop collection on 店铺采集, its stop button and its list menu.</summary>
     public class ShopTests
     {
         static ListView Collect(Fm_Caiji fm)
