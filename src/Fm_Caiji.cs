@@ -506,14 +506,9 @@ namespace PddCaiji
                     if (this.IsHandleCreated) this.Invoke(setLabel, new object[] { page, 3, suoyin });
                 }
                 if (this.IsHandleCreated) this.Invoke(setLabel, new object[] { page, 1, suoyin });
-                // Start is re-enabled only after the last keyword. With no CRLF the box holds one
-                // keyword. Otherwise suoyin + 1 == keyCount marks the last one. For example,
-                // "a\r\nb\r\nc\r\n" holds 3 keywords and its last keyword has suoyin 2.
-                if (Regex.Matches(this.txt_keystr.Text, @"\r\n").Count == 0)
-                {
-                    if (this.IsHandleCreated) this.Invoke(enableStart, new object[] { true });
-                    return "完成";
-                }
+                // Start is re-enabled only after the last keyword: suoyin + 1 == keyCount marks it.
+                // A box without CRLF holds one keyword. "a\r\nb\r\nc\r\n" holds 3 keywords and
+                // its last keyword has suoyin 2.
                 // An earlier keyword returns without re-enabling Start, because the caller goes on
                 // to the next keyword.
                 if ((suoyin + 1) != keyCount)
@@ -560,11 +555,7 @@ namespace PddCaiji
                     if (state == "1")
                     {
                         if (this.IsHandleCreated) this.Invoke(setLabel, new object[] { int.Parse(startPage), 1, suoyin });
-                        if (Regex.Matches(this.txt_keystr.Text, @"\r\n").Count == 0)
-                        {
-                            this.Invoke(enableStart, new object[] { true });
-                        }
-                        else if ((suoyin + 1) == keyCount)
+                        if ((suoyin + 1) == keyCount)
                         {
                             if (this.IsHandleCreated) this.Invoke(enableStart, new object[] { true });
                         }
@@ -596,11 +587,7 @@ namespace PddCaiji
                     if ((state == "1") || (rangePage == int.Parse(endPage)))
                     {
                         if (this.IsHandleCreated) this.Invoke(setLabel, new object[] { rangePage, 1, suoyin });
-                        if (Regex.Matches(this.txt_keystr.Text, @"\r\n").Count == 0)
-                        {
-                            if (this.IsHandleCreated) this.Invoke(enableStart, new object[] { true });
-                        }
-                        else if ((suoyin + 1) == keyCount)
+                        if ((suoyin + 1) == keyCount)
                         {
                             if (this.IsHandleCreated) this.Invoke(enableStart, new object[] { true });
                         }
